@@ -1,0 +1,8 @@
+namespace GarvoMex
+{
+	public interface ILocaEdit
+	{
+        string this[string key] { get; }
+
+    }
+}
