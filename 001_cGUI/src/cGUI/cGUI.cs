@@ -22,8 +22,12 @@ namespace cGUI
 	public enum State
 	{
 		Normal = 0,
+		Enabled = Normal,
 		Disabled,
-		Hidden
+		Hidden,
+		Inactive,
+		Highlighted,
+		Passive
 	}
 	
     public interface IMenu
