@@ -65,7 +65,7 @@ public class GameBehaviour : MonoBehaviour
 		}
 	}
 
-	protected void SendQuestEvent(QuestEvent.Type type, Object reference, Object target)
+	protected void SendQuestEvent(QuestEvent.Type type, Object reference = null, Object target = null)
 	{
 		ValidateQuestActor();
 

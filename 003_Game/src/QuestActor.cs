@@ -166,7 +166,7 @@ public class QuestActor : MonoBehaviour
 	#endregion
 
 	#region Quest Events
-	public void OnQuestEvent(QuestEvent.Type type, Object reference, Object target)
+	public void OnQuestEvent(QuestEvent.Type type, Object reference = null, Object target = null)
 	{
 		// attach unity3d specific data for data handling at templates
 		questManager.OnQuestEvent(this, type, reference, target);

@@ -22,6 +22,9 @@ namespace UI
             Cancel
         }
 
+        // dialog kinds, each value is its number of buttons
+        public enum Type { YesNo = 2 }
+
         // singleton stuff
         private static ModalDialog instance;
 
@@ -44,18 +47,18 @@ namespace UI
             this.initialized = false;
         }
 
-        public static void Show(string text, int numButtons,
+        public static void Show(string text, Type type,
                                 OnDialogResult callback, int userData)
         {
             if (instance != null)
                 return;
 
-            instance = new ModalDialog(text, numButtons, callback, userData);
+            instance = new ModalDialog(text, (int)type, callback, userData);
         }
 
-        public static void ShowDefault(OnDialogResult callback, int userData)
+        public static void ShowDefault(OnDialogResult callback, int userData = 0)
         {
-            ModalDialog.Show(LocaMgr.GetLocaText("Sure"), 2, callback, userData);
+            ModalDialog.Show(LocaMgr.GetLocaText("Sure"), Type.YesNo, callback, userData);
         }
 
         public static ModalDialog Instance

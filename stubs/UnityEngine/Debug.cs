@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine's Debug (plain stand-in of the engine: each message is one line on standard error).
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message)
+		{
+			Write("Log", message);
+		}
+
+		public static void LogWarning(object message)
+		{
+			Write("Warning", message);
+		}
+
+		public static void LogError(object message)
+		{
+			Write("Error", message);
+		}
+
+		public static void LogException(Exception exception)
+		{
+			Write("Exception", exception);
+		}
+
+		static void Write(string kind, object message)
+		{
+			Console.Error.WriteLine(kind + ": " + message);
+		}
+	}
+}

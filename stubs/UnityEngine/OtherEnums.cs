@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine enums that belong to no other stand-in file (plain stand-in of the engine).
+namespace UnityEngine
+{
+	public enum FogMode
+	{
+		Linear = 1,
+		Exponential = 2,
+		ExponentialSquared = 3
+	}
+}

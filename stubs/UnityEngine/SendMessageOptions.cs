@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine's SendMessageOptions (plain stand-in of the engine).
+namespace UnityEngine
+{
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
+	}
+}

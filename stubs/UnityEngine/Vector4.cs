@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine's Vector4 (plain stand-in of the engine; no rendering).
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector4
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public void Set(float new_x, float new_y, float new_z, float new_w)
+		{
+			x = new_x;
+			y = new_y;
+			z = new_z;
+			w = new_w;
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+		}
+	}
+}
