@@ -150,7 +150,7 @@ public class cGUISystem : MonoBehaviour
             screenRect.height = Screen.height;
             foreach (cGUIMenu menu in activeMenus)
             {
-                menu.Invalidate(false);
+                menu.Invalidate(screenRect);
             }
         }
     }

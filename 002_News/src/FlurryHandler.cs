@@ -219,7 +219,7 @@ public class FlurryHandler : MonoBehaviour {
 					}
 				}
 			}
-			instance.cls_FlurryAgent.CallStatic("logEvent", eventId, obj_HashMap);
+			instance.cls_FlurryAgent.CallStatic("logEvent", timed ? new object[] { eventId, obj_HashMap, true } : new object[] { eventId, obj_HashMap });
 		}
 	}
 		

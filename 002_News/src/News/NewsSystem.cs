@@ -437,9 +437,9 @@ public class NewsSystem : MonoBehaviour
 				if (cells[1].CompareTo(NewsSystem.instance.appid) == 0)
 					continue;
 				if (cells [0].CompareTo (systemLangid) == 0) {
-					foreach (NewsEntry entry in entries)
+					foreach (NewsEntry entry in newEntryList)
 						if (cells[1].CompareTo(entry.appid) == 0) {
-							entries.Remove(entry);
+							newEntryList.Remove(entry);
 							break;
 						}
 					int priority = Convert.ToInt32(cells[3]);
@@ -623,6 +623,7 @@ public class NewsSystem : MonoBehaviour
 						return;
 				if (e.date >= _date && e.langid.CompareTo (_langid) == 0)
 						return;
+				e.langid = _langid;
 				e.Update (_date, _picName, _position, _source);
 				return;
 		}
