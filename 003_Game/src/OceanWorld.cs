@@ -303,6 +303,9 @@ public class OceanWorld : MonoBehaviour {
 			else {
 				Vector2 dir = -worldLocation;
 				float targetHeading = Vector2.Angle(Vector2.up, dir);
+				if(dir.x < 0f) {
+					targetHeading = -targetHeading; // Angle is unsigned, headings west of north are negative
+				}
 				
 				float heading = Mathf.DeltaAngle(targetHeading, currHeading);
 				
@@ -459,7 +462,7 @@ public class OceanWorld : MonoBehaviour {
 			msg = LocaMgr.GetLocaText(reachedLocation.ReachedMessage);
 		}
 
-		if(fuelConsumption != null && fuelConsumption.enabled && fuelConsumption.IsEmpty) {
+		if(fuelConsumption != null && (fuelConsumption.enabled || autoPilot == AutopilotMode.BRAKE) && fuelConsumption.IsEmpty) {
 			msg = LocaMgr.GetLocaText("Menu.OUT_OF_PETROL");
 		}
 

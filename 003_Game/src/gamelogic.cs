@@ -578,8 +578,8 @@ public class GameLogic : MonoBehaviour
 		if(state == State.OUTRO)
 		{
 			// When the outro's DrawGUI returns true, another fade starts, and its OnNewDay
-			// advances the outro.
-			if(outroUI.IsActive && outroUI.DrawGUI(bDayIsChanging))
+			// advances the outro. A done outro returns true every frame: only one fade at a time.
+			if(outroUI.IsActive && outroUI.DrawGUI(bDayIsChanging) && !bDayIsChanging)
 				FinishDay();
 		}
 		else if(state != State.GAME)
