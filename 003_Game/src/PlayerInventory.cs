@@ -276,7 +276,8 @@ public class PlayerInventory : MonoBehaviour
                 {
                     DestroyItem(other);
                     DestroyItem(item);
-                    inventoryCmp.Set(slot, ItemManager.Instance.CreateIngameItem(combi));
+                    combi = ItemManager.Instance.CreateIngameItem(combi);
+                    inventoryCmp.Set(slot, combi);
                     CheckInventoryBounds();
                     return combi;
                 }

@@ -421,8 +421,8 @@ public class GameLogic : MonoBehaviour
 				else if(!outroUI.IsActive)
 				{
 					guiSystem.ShowMenu(null);
-					outroUI.Init();
 					SetCamera(menuCamera);
+					outroUI.Init();
 				}
 				else
 				{

@@ -267,9 +267,10 @@ namespace Quest
 			{
 				actor.OnQuestStateChange(quest.QuestTemplate, quest.CurrentState);
 			}
-			RaiseQuestUpdate();
 
+			// before the update, so the continue save written on it holds what the orders did
 			CarryOutOrders(quest, false);
+			RaiseQuestUpdate();
 		}
 
 		private void EndQuest(QuestInstance quest)
@@ -380,12 +381,10 @@ namespace Quest
 					}
 					return true;
 				case QuestEvent.Type.SHOW_STORM:
-					if (!resume)
-					{
-						GameLogic gameLogic = (GameLogic)Object.FindObjectOfType(typeof(GameLogic));
-						if (null != gameLogic)
-							gameLogic.SetStormDay();
-					}
+					// not in the save game: a loaded state shows the storm too
+					GameLogic gameLogic = (GameLogic)Object.FindObjectOfType(typeof(GameLogic));
+					if (null != gameLogic)
+						gameLogic.SetStormDay();
 					return true;
 				case QuestEvent.Type.ACTIVATE_DAILY_QUEST:
 					// a loaded daily quest is already there
