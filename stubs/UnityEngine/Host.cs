@@ -18,7 +18,7 @@
  *
  * Building a scene: new GameObject(name) is an active scene object, and AddComponent on it calls Awake and
  * OnEnable at once. To set fields before Awake, build it inactive: go.SetActive(false); AddComponent...;
- * set fields; go.SetActive(true) -> Awake of all its components (children too), then OnEnable of all.
+ * set fields; go.SetActive(true) -> each of its components (children too) in turn gets Awake, then OnEnable.
  * A GameObject parented under a prefab becomes part of that prefab (parent it before adding components).
  *
  * Messages (Awake, Start, Update, ...) are found by reflection (any visibility, base classes too) and
@@ -295,22 +295,17 @@ namespace UnityEngine
 			return !mb.m_Destroyed && !mb.m_Destroying && mb.m_GameObject != null && mb.m_GameObject.IsLive;
 		}
 
-		// The GameObject became live: Awake of every behaviour not yet awoken, then OnEnable.
+		// The GameObject became live: each behaviour in turn gets Awake (if not yet awoken), then OnEnable.
 		internal static void Activate(GameObject root)
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			CollectBehaviours(root, list);
 			foreach (MonoBehaviour mb in list)
 			{
-				if (!mb.m_Awoken && IsLive(mb))
+				if (IsLive(mb))
 				{
-					mb.m_Awoken = true;
-					Send(mb, "Awake");
+					AwakeAndEnable(mb);
 				}
-			}
-			foreach (MonoBehaviour mb in list)
-			{
-				UpdateEnabledState(mb);
 			}
 		}
 
