@@ -130,14 +130,11 @@ public partial class DemoLevel
 	{
 		float x = 0.5f * width;
 		float z = 0.5f * length;
-		Mesh mesh = new Mesh();
-		mesh.name = name;
+		Mesh mesh = AddMesh(go, name);
 		mesh.vertices = new Vector3[] { new Vector3(-x, 0f, -z), new Vector3(x, 0f, -z), new Vector3(-x, 0f, z), new Vector3(x, 0f, z) };
 		mesh.normals = new Vector3[] { Vector3.up, Vector3.up, Vector3.up, Vector3.up };
 		mesh.uv = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
 		mesh.SetTriangleStrip(new int[] { 0, 2, 1, 3 }, 0);
-		go.AddComponent<MeshFilter>().mesh = mesh;
-		go.AddComponent<MeshRenderer>().sharedMaterial = ShapeMaterial(name);
 	}
 
 	static Material ShapeMaterial(string name)

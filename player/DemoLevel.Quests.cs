@@ -3,7 +3,7 @@
  * Five quests, each begun once the one before is done (PREQUEST), and a daily quest. The fisherman's
  * dialog text for a state is Mission.<quest><actor>_State<n> (loca tables). States and what ends them:
  *   Q1 S1 (Fisher and Home unlocked)  talk to the fisher, Next
- *      S2 (whistle and bucket given, fish donator unlocked)  take the fish (Donate button)
+ *      S2 (bucket given, fish donator unlocked)  take the fish (Donate button)
  *      S3 (pool unlocked)  feed both dolphins
  *      S4  leave the pool (visit)
  *   Q2 S1 (hook from the fisher, line from home)  combine hook and line in the inventory
@@ -43,8 +43,7 @@ public partial class DemoLevel
 			State(Event(QuestEvent.Type.UNLOCK_LOCATION, fisherArea),
 				Event(QuestEvent.Type.UNLOCK_LOCATION, Home.GetComponent<InteractionArea>()),
 				Event(QuestEvent.Type.NPC_DIALOG, talk)),
-			State(Event(QuestEvent.Type.HAS_ITEM, ItemRef("whistle"), fisher),
-				Event(QuestEvent.Type.HAS_ITEM, ItemRef("bucket"), fisher),
+			State(Event(QuestEvent.Type.HAS_ITEM, ItemRef("bucket"), fisher),
 				Event(QuestEvent.Type.UNLOCK_ITEMDONATOR, Npc.GetComponent<ItemDonator>()),
 				Event(QuestEvent.Type.HAS_ITEM, ItemRef("fish"))),
 			State(Event(QuestEvent.Type.UNLOCK_LOCATION, Pool.GetComponent<InteractionArea>()),

@@ -72,11 +72,8 @@ public partial class DemoLevel
 		AddMesh(Obj("House_roof", House.transform, new Vector3(0f, 4f, 0f)), "house_roof");
 		AddMesh(Obj("Interior", House.transform, new Vector3(0f, 1f, 0f)), "house_interior");
 
-		LocationNames = new LocationName[]
-		{
-			Location("Harbour", town, new Vector3(0f, 0f, 36f)),
-			Location("Village", town, new Vector3(-8f, 0f, 8f)),
-		};
+		Location("Harbour", town, new Vector3(0f, 0f, 36f));
+		Location("Village", town, new Vector3(-8f, 0f, 8f));
 
 		TouchMarker = Obj("TouchMarker", town, new Vector3(0f, 1f, 10f));
 		AddMesh(TouchMarker, "touch_marker");
@@ -199,21 +196,18 @@ public partial class DemoLevel
 		return area;
 	}
 
-	static LocationName Location(string name, Transform town, Vector3 position)
+	static void Location(string name, Transform town, Vector3 position)
 	{
-		LocationName location = Obj(name, town, position).AddComponent<LocationName>();
-		location.LocaID = "Location." + name;
-		return location;
+		Obj(name, town, position).AddComponent<LocationName>().LocaID = "Location." + name;
 	}
 
-	static MeshRenderer AddMesh(GameObject go, string name)
+	// a named (empty) mesh with its renderer
+	static Mesh AddMesh(GameObject go, string name)
 	{
 		Mesh mesh = new Mesh();
 		mesh.name = name;
 		go.AddComponent<MeshFilter>().mesh = mesh;
-		MeshRenderer renderer = go.AddComponent<MeshRenderer>();
-		renderer.sharedMaterial = new Material(Shader.Find("Diffuse"));
-		renderer.sharedMaterial.name = name;
-		return renderer;
+		go.AddComponent<MeshRenderer>().sharedMaterial = ShapeMaterial(name);
+		return mesh;
 	}
 }

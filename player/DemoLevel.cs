@@ -23,7 +23,6 @@ public partial class DemoLevel
 	public GameObject[] Dolphins;
 	public GameObject Home;
 	public GameObject House;
-	public LocationName[] LocationNames;
 	public GameObject TouchMarker;
 	public QuestList Quests;
 

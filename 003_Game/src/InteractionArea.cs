@@ -17,9 +17,7 @@ public class InteractionArea : MonoBehaviour
 	public Vector3 boxCenter = Vector3.zero;
 	public Vector3 boxSize = Vector3.one;
 
-	// camera pose while focused; without one the camera keeps its rotation and looks at the box
-	// centre from viewDistance
-	public Transform cameraPoint;
+	// while focused the camera keeps its rotation and looks at the box centre from viewDistance
 	public float viewDistance = 20.0f;
 
 	private bool isLocked = false;
@@ -45,11 +43,6 @@ public class InteractionArea : MonoBehaviour
 
 	public WorldPoint GetWorldPoint()
 	{
-		if (cameraPoint != null)
-		{
-			return new WorldPoint(cameraPoint);
-		}
-
 		Quaternion rotation = Camera.main.transform.rotation;
 		Vector3 position = transform.TransformPoint(boxCenter) - rotation * Vector3.forward * viewDistance;
 		return new WorldPoint(position, rotation);

@@ -768,6 +768,7 @@ public class InteractionControl : MonoBehaviour {
 		}
 		
 		gameData.Position = cameraControl.GetPosition();
+		gameData.HasOceanDolphins = this.gameData.HasOceanDolphins;
 	}
 	
 	public void UnlockDolphinsForOcean()

@@ -12,9 +12,6 @@ namespace UnityEngine
 	public struct jvalue
 	{
 		[FieldOffset(0)] public bool z;
-		[FieldOffset(0)] public byte b;
-		[FieldOffset(0)] public char c;
-		[FieldOffset(0)] public short s;
 		[FieldOffset(0)] public int i;
 		[FieldOffset(0)] public long j;
 		[FieldOffset(0)] public float f;
@@ -54,11 +51,6 @@ namespace UnityEngine
 		{
 			this.className = className;
 			this.value = value;
-		}
-
-		public void Call(string methodName, params object[] args)
-		{
-			Invoke(methodName, args);
 		}
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args)

@@ -7,10 +7,7 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		Loop = 2
 	}
 
 	public enum PlayMode
@@ -34,13 +31,11 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		internal Animation owner;
 		internal bool playing;
 		internal float startTime;
 
 		public string name { get; internal set; }
 		public AnimationClip clip { get; internal set; }
-		public float speed { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
 
 		public float length
@@ -48,23 +43,13 @@ namespace UnityEngine
 			get { return clip.length; }
 		}
 
-		public bool enabled
-		{
-			get { owner.Advance(); return playing; }
-		}
-
-		public float time
-		{
-			get { owner.Advance(); return playing ? (Time.time - startTime) * speed : 0f; }
-		}
-
 		// when a clip that stops by itself ends, or +infinity
 		internal float EndTime(WrapMode fallback)
 		{
 			WrapMode mode = wrapMode != WrapMode.Default ? wrapMode : fallback;
-			if ((mode != WrapMode.Default && mode != WrapMode.Once) || speed <= 0f)
+			if (mode != WrapMode.Default && mode != WrapMode.Once)
 				return float.PositiveInfinity;
-			return startTime + length / speed;
+			return startTime + length;
 		}
 	}
 
@@ -117,7 +102,7 @@ namespace UnityEngine
 			AnimationState state = this[newName];
 			if (state == null)
 			{
-				state = new AnimationState { owner = this, name = newName, wrapMode = clip.wrapMode };
+				state = new AnimationState { name = newName, wrapMode = clip.wrapMode };
 				states.Add(state);
 			}
 			state.clip = clip;
@@ -128,11 +113,6 @@ namespace UnityEngine
 			Advance();
 			AnimationState state = this[name];
 			return state != null && state.playing;
-		}
-
-		public bool Play()
-		{
-			return defaultClip != null && Play(defaultClip.name);
 		}
 
 		// an animation that is already playing goes on without rewinding

@@ -12,8 +12,6 @@ namespace UnityEngine
 		[SerializeField] AudioClip m_Clip;
 		[SerializeField] bool m_Loop;
 		[SerializeField] float m_Volume = 1f;
-		bool playing;
-		float startTime;
 
 		public AudioClip clip
 		{
@@ -33,23 +31,15 @@ namespace UnityEngine
 			set { m_Volume = value; }
 		}
 
-		public bool isPlaying
-		{
-			get { return playing && m_Clip != null && (m_Loop || Time.time < startTime + m_Clip.length); }
-		}
-
 		public void Play()
 		{
 			if (m_Clip == null)
 				return;
-			playing = true;
-			startTime = Time.time;
 			Debug.Log("Sound: " + m_Clip.name);
 		}
 
 		public void Stop()
 		{
-			playing = false;
 		}
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)

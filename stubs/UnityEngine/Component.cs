@@ -36,12 +36,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
 		public Component GetComponent(Type type)
 		{
 			return m_GameObject.GetComponent(type);
@@ -67,11 +61,6 @@ namespace UnityEngine
 			return m_GameObject.GetComponentsInChildren<T>();
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_GameObject.SendMessage(methodName, value, options);
-		}
-
 		public Renderer renderer
 		{
 			get { return GetComponent<Renderer>(); }
@@ -80,11 +69,6 @@ namespace UnityEngine
 		public Animation animation
 		{
 			get { return GetComponent<Animation>(); }
-		}
-
-		public AudioSource audio
-		{
-			get { return GetComponent<AudioSource>(); }
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's GUIContent (text, image and tooltip of a GUI control).
+// Stand-in for UnityEngine's GUIContent (text and image of a GUI control).
 namespace UnityEngine
 {
 	public class GUIContent
@@ -7,7 +7,6 @@ namespace UnityEngine
 
 		private string m_Text = string.Empty;
 		private Texture m_Image;
-		private string m_Tooltip = string.Empty;
 
 		public GUIContent()
 		{
@@ -23,12 +22,6 @@ namespace UnityEngine
 			m_Image = image;
 		}
 
-		public GUIContent(string text, Texture image)
-		{
-			m_Text = text;
-			m_Image = image;
-		}
-
 		public string text
 		{
 			get { return m_Text; }
@@ -39,12 +32,6 @@ namespace UnityEngine
 		{
 			get { return m_Image; }
 			set { m_Image = value; }
-		}
-
-		public string tooltip
-		{
-			get { return m_Tooltip; }
-			set { m_Tooltip = value; }
 		}
 	}
 }

@@ -30,11 +30,6 @@ namespace UnityEngine
 			get { return top + bottom; }
 		}
 
-		internal RectOffset Copy()
-		{
-			return new RectOffset(left, right, top, bottom);
-		}
-
 		public override string ToString()
 		{
 			return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom);
@@ -45,14 +40,6 @@ namespace UnityEngine
 	{
 		public Texture2D background;
 		public Color textColor = Color.black;
-
-		internal GUIStyleState Copy()
-		{
-			GUIStyleState copy = new GUIStyleState();
-			copy.background = background;
-			copy.textColor = textColor;
-			return copy;
-		}
 	}
 
 	public class GUIStyle
@@ -68,43 +55,19 @@ namespace UnityEngine
 		public string name = string.Empty;
 
 		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyleState hover = new GUIStyleState();
-		public GUIStyleState active = new GUIStyleState();
-		public GUIStyleState focused = new GUIStyleState();
 
 		public RectOffset border = new RectOffset();
 		public RectOffset margin = new RectOffset();
 		public RectOffset padding = new RectOffset();
-		public RectOffset overflow = new RectOffset();
 
 		public float fixedWidth;
 		public float fixedHeight;
 		public TextAnchor alignment = TextAnchor.UpperLeft;
 		public int fontSize;
-		public FontStyle fontStyle = FontStyle.Normal;
 		public bool wordWrap;
 
 		public GUIStyle()
 		{
-		}
-
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name;
-			normal = other.normal.Copy();
-			hover = other.hover.Copy();
-			active = other.active.Copy();
-			focused = other.focused.Copy();
-			border = other.border.Copy();
-			margin = other.margin.Copy();
-			padding = other.padding.Copy();
-			overflow = other.overflow.Copy();
-			fixedWidth = other.fixedWidth;
-			fixedHeight = other.fixedHeight;
-			alignment = other.alignment;
-			fontSize = other.fontSize;
-			fontStyle = other.fontStyle;
-			wordWrap = other.wordWrap;
 		}
 
 		public float lineHeight

@@ -13,10 +13,6 @@ namespace UnityEngine
 		string m_Tag = "Untagged";
 
 		// A new GameObject is an active scene object.
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, true)
 		{
 		}
@@ -81,12 +77,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type required in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				if (GetComponent(rc.m_Type0) == null)
 				{
-					if (required != null && GetComponent(required) == null)
-					{
-						AddComponent(required);
-					}
+					AddComponent(rc.m_Type0);
 				}
 			}
 			if (componentType == typeof(Transform))

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's GUI enums (TextAnchor, FontStyle, ScaleMode); plain values, no rendering.
+// Stand-in for UnityEngine's GUI enums (TextAnchor, ScaleMode); plain values, no rendering.
 namespace UnityEngine
 {
 	public enum TextAnchor
@@ -14,18 +14,9 @@ namespace UnityEngine
 		LowerRight = 8
 	}
 
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
-	}
-
 	public enum ScaleMode
 	{
 		StretchToFill = 0,
-		ScaleAndCrop = 1,
 		ScaleToFit = 2
 	}
 }

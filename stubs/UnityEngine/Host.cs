@@ -86,7 +86,14 @@ namespace UnityEngine
 			SendToRunning("LateUpdate");
 
 			GUI.BeginFrame();
-			SendToRunning("OnGUI");
+			foreach (MonoBehaviour mb in LiveBehaviours())
+			{
+				if (mb.m_EnabledState && mb.m_Started)
+				{
+					GUI.BeginOnGUI();	// like Unity, every OnGUI starts with the default skin, color, enabled, depth and matrix
+					Send(mb, "OnGUI");
+				}
+			}
 			GUI.EndFrame();
 
 			ProcessPendingDestroys();

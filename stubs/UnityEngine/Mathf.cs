@@ -55,11 +55,6 @@ namespace UnityEngine
 			return a < b ? a : b;
 		}
 
-		public static int Min(int a, int b)
-		{
-			return a < b ? a : b;
-		}
-
 		public static float Max(float a, float b)
 		{
 			return a > b ? a : b;
@@ -116,11 +111,6 @@ namespace UnityEngine
 		public static float Clamp01(float value)
 		{
 			return Clamp(value, 0f, 1f);
-		}
-
-		public static float Lerp(float a, float b, float t)
-		{
-			return a + (b - a) * Clamp01(t);
 		}
 
 		public static float Repeat(float t, float length)

@@ -90,16 +90,6 @@ namespace UnityEngine
 			Destroy(obj, 0f);
 		}
 
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			Host.DestroyNow(obj);
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			if (IsDead(original))

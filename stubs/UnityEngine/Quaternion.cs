@@ -49,10 +49,6 @@ namespace UnityEngine
 				}
 				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
 			}
-			set
-			{
-				this = Euler(value);
-			}
 		}
 
 		static float WrapDegrees(double radians)
@@ -125,11 +121,6 @@ namespace UnityEngine
 				(float)(a * from.y + b * to.y),
 				(float)(a * from.z + b * to.z),
 				(float)(a * from.w + b * to.w)));
-		}
-
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
 		}
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -205,16 +196,6 @@ namespace UnityEngine
 				(1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
 				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
 				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
-		}
-
-		public static bool operator ==(Quaternion lhs, Quaternion rhs)
-		{
-			return Dot(lhs, rhs) > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion lhs, Quaternion rhs)
-		{
-			return !(lhs == rhs);
 		}
 
 		public override bool Equals(object other)

@@ -31,43 +31,24 @@ namespace UnityEngine
 		public float xMin
 		{
 			get { return m_XMin; }
-			set
-			{
-				float oldXMax = xMax;
-				m_XMin = value;
-				m_Width = oldXMax - m_XMin;
-			}
 		}
 
 		public float yMin
 		{
 			get { return m_YMin; }
-			set
-			{
-				float oldYMax = yMax;
-				m_YMin = value;
-				m_Height = oldYMax - m_YMin;
-			}
 		}
 
 		public float xMax
 		{
 			get { return m_Width + m_XMin; }
-			set { m_Width = value - m_XMin; }
 		}
 
 		public float yMax
 		{
 			get { return m_Height + m_YMin; }
-			set { m_Height = value - m_YMin; }
 		}
 
 		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}

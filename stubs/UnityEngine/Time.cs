@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime
 		{
 			get { return s_FixedDeltaTime; }
-			set { s_FixedDeltaTime = value; }
 		}
 
 		internal static void Advance(float dt)
@@ -35,7 +34,6 @@ namespace UnityEngine
 		{
 			s_DeltaTime = 0f;
 			s_Time = 0f;
-			s_FixedDeltaTime = 0.02f;
 			s_InFixedUpdate = false;
 		}
 	}

@@ -28,12 +28,6 @@ namespace UnityEngine
 			set { m_LocalRotation = value; }
 		}
 
-		public Vector3 localScale
-		{
-			get { return m_LocalScale; }
-			set { m_LocalScale = value; }
-		}
-
 		public Vector3 localEulerAngles
 		{
 			get { return m_LocalRotation.eulerAngles; }

@@ -65,24 +65,9 @@ namespace UnityEngine
 			return new Vector2(a.x * d, a.y * d);
 		}
 
-		public static Vector2 operator *(float d, Vector2 a)
-		{
-			return new Vector2(a.x * d, a.y * d);
-		}
-
 		public static Vector2 operator /(Vector2 a, float d)
 		{
 			return new Vector2(a.x / d, a.y / d);
-		}
-
-		public static bool operator ==(Vector2 lhs, Vector2 rhs)
-		{
-			return (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
-		}
-
-		public static bool operator !=(Vector2 lhs, Vector2 rhs)
-		{
-			return !(lhs == rhs);
 		}
 
 		public static implicit operator Vector2(Vector3 v)
