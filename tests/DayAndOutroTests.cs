@@ -45,7 +45,7 @@ public class DayAndOutroTests : SaveLevelTest
 		Assert.InRange(GUI.Drawn[0].Color.a, 0.3f, 0.7f);
 		Assert.Null(Drawn("Button", "Options"));
 		Assert.Contains("Sound: music_sunset", Log);
-		Assert.Equal("03.06.2013", Game.GameData.CurrentDate);
+		Assert.Equal("03.06.2013", Logic.GameData.CurrentDate);
 		session.Wait(4.5f);
 		Assert.StartsWith("Tuesday,04.06.2013", DayInfo);
 		Assert.Equal("540 540", Dolphins);
@@ -62,7 +62,7 @@ public class DayAndOutroTests : SaveLevelTest
 		Play("tap 544 400; wait 0.2; tap 279 390; wait 1.5");
 		Assert.StartsWith("Tuesday,04.06.2013\nFisherman", DayInfo);
 		Play(Leave + ";" + Options + "; tap 512 384; wait 0.2; tap 480 400; wait 1");
-		Assert.Null(Game.QuestManager);
+		Assert.Null(Logic.QuestManager);
 		Assert.NotNull(Drawn("Button", "New game"));
 		Assert.Equal("04.06.2013", GameData.Load(42).CurrentDate);
 	}
@@ -70,8 +70,7 @@ public class DayAndOutroTests : SaveLevelTest
 	[Fact]
 	public void LastQuest_EndsInTheOutroAndCredits_ThenTheMainMenu()
 	{
-		PrepareContinueSave("Q1:4 Q2:3 Q3:2 Q4:4 Q5:2 Daily:1");	// the last state: visit the fisher
-		Play("tap 512 372; wait 2");
+		ContinueAt("Q1:4 Q2:3 Q3:2 Q4:4 Q5:2 Daily:1");	// the last state: visit the fisher
 		TapIcon("icon_fisher");
 		Play("tap 964 712; wait 0.2");
 		Assert.False(File.Exists(SavePath("savegame42.dat")));
@@ -87,25 +86,24 @@ public class DayAndOutroTests : SaveLevelTest
 		Assert.NotNull(Drawn("Label", "Projektleitung"));
 		Assert.Null(GUI.Drawn.Find(r => r.Style == "Credits"));
 		Play("tap 972 720; wait 2");
-		Assert.Equal(new[] { true, false, false }, new[] { IsEnabled("New game"), IsEnabled("Continue"), IsEnabled("Load game") });
+		Assert.Equal(new bool?[] { true, false, false }, new[] { Button("New game"), Button("Continue"), Button("Load game") });
 		Host.Quit();
 		Assert.False(File.Exists(SavePath("savegame42.dat")));
 
 		Play("tap 512 292; wait 2");
-		Assert.Equal("Q1:0", Quests(Game.QuestManager.CollectQuestData()));
+		Assert.Equal("Q1:0", Quests(Logic.QuestManager.CollectQuestData()));
 		Assert.StartsWith("Monday,03.06.2013", DayInfo);
 	}
 
 	[Fact]
 	public void StormDay_OfAContinuedGame_EndsBehindTheStorm()
 	{
-		PrepareContinueSave("Q1:4 Q2:3 Q3:2 Q4:4 Q5:0");
-		Play("tap 512 372; wait 2");
+		ContinueAt("Q1:4 Q2:3 Q3:2 Q4:4 Q5:0");
 		TapIcon("icon_home");
 		Play(EndTheDay);
 		Assert.Equal("storm", GUI.Drawn[0].Text);
 		Assert.Contains("Sound: music_storm", Log);
 		session.Wait(4.5f);
-		Assert.Equal("Q1:4 Q2:3 Q3:2 Q4:4 Q5:1 Daily:0", Quests(Game.QuestManager.CollectQuestData()));
+		Assert.Equal("Q1:4 Q2:3 Q3:2 Q4:4 Q5:1 Daily:0", Quests(Logic.QuestManager.CollectQuestData()));
 	}
 }

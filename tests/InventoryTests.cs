@@ -10,7 +10,7 @@ public class InventoryTests : ChainTest
 	[Fact]
 	public void ItemsScrollMoveCombineAndAreGiven()
 	{
-		ContinueAt("Q1=4 Q2=0", "whistle bucket medicine hook line", "Fisher", "Home", "Pool");
+		ContinueAt("Q1:4 Q2:0", "whistle bucket medicine hook line", "Fisher", "Home", "Pool");
 		session.Tap(279, 390);
 		session.Wait(1.5f);
 		Assert.Equal("whistle bucket medicine hook", Slots());

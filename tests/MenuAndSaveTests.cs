@@ -8,7 +8,7 @@ using Game;
 using UnityEngine;
 using Xunit;
 
-// Base of the menu, save, day and outro tests: typed commands, an app restart and prepared saves.
+// Base of the menu, save, day and outro tests: typed commands, save files and quest states as text.
 public abstract class SaveLevelTest : LevelTest
 {
 	// commands as typed in a session, separated by ';'
@@ -20,32 +20,9 @@ public abstract class SaveLevelTest : LevelTest
 		}
 	}
 
-	// the app starts again on the same save folder
-	protected static void Relaunch()
-	{
-		Restart();
-		DemoLevel.Build();
-		new Session().Wait(1f);
-	}
-
-	protected static GameLogic Game
-	{
-		get { return (GameLogic)UnityEngine.Object.FindObjectOfType(typeof(GameLogic)); }
-	}
-
 	protected string SavePath(string file)
 	{
 		return Path.Combine(saveDir, file);
-	}
-
-	protected static string DayInfo
-	{
-		get { return GUI.Drawn.Find(r => r.Style == "DayInfo").Text; }
-	}
-
-	protected static bool IsEnabled(string button)
-	{
-		return Drawn("Button", button).Enabled;
 	}
 
 	protected static string Quests(IList<QuestData> quests)
@@ -57,24 +34,6 @@ public abstract class SaveLevelTest : LevelTest
 		}
 		return text.ToString().Trim();
 	}
-
-	// a continue save at the given quest states (from the start camera pose), then the app restarts
-	protected static void PrepareContinueSave(string quests)
-	{
-		List<QuestData> list = new List<QuestData>();
-		foreach (string quest in quests.Split(' '))
-		{
-			QuestData data = new QuestData();
-			data.name = quest.Split(':')[0];
-			data.activeState = int.Parse(quest.Split(':')[1]);
-			list.Add(data);
-		}
-		GameData game = new GameData();
-		game.UpdateAvailableQuests(list);
-		game.Position = new Vector3(0f, 30f, -10f);
-		game.Save(42);
-		Relaunch();
-	}
 }
 
 public class MenuAndSaveTests : SaveLevelTest
@@ -84,7 +43,7 @@ public class MenuAndSaveTests : SaveLevelTest
 
 	void AssertMainMenu(bool newGame, bool continueGame, bool loadGame)
 	{
-		Assert.Equal(new[] { newGame, continueGame, loadGame }, new[] { IsEnabled("New game"), IsEnabled("Continue"), IsEnabled("Load game") });
+		Assert.Equal(new bool?[] { newGame, continueGame, loadGame }, new[] { Button("New game"), Button("Continue"), Button("Load game") });
 	}
 
 	[Fact]
@@ -95,13 +54,13 @@ public class MenuAndSaveTests : SaveLevelTest
 		AssertMainMenu(true, false, false);
 
 		NewGame();
-		Assert.Equal("Q1:0", Quests(Game.QuestManager.CollectQuestData()));
+		Assert.Equal("Q1:0", Quests(Logic.QuestManager.CollectQuestData()));
 		Assert.StartsWith("Monday,03.06.2013", DayInfo);
 		Play(Fisher + ";" + Next + ";" + Leave + ";" + Options + ";" + QuitGame);
 		AssertMainMenu(true, true, false);
 
-		Play("tap 512 372; wait 2");
-		Assert.Equal("Q1:1", Quests(Game.QuestManager.CollectQuestData()));
+		Continue();
+		Assert.Equal("Q1:1", Quests(Logic.QuestManager.CollectQuestData()));
 		Assert.NotNull(Drawn("Button", "Options"));
 
 		// all three slots used (and the continue save from the quit): no new game
@@ -120,7 +79,7 @@ public class MenuAndSaveTests : SaveLevelTest
 	// what a save game holds, as the running game shows it
 	static string Snapshot()
 	{
-		GameLogic game = Game;
+		GameLogic game = Logic;
 		StringBuilder text = new StringBuilder(game.GameData.CurrentDate).Append(' ').Append(Quests(game.QuestManager.CollectQuestData()));
 		foreach (ItemData item in InventoryComponent.GetPlayerInventory().GetItemData())
 		{

@@ -11,7 +11,7 @@ public class PlayTests : ChainTest
 		NewGame();
 		Transform camera = level.MainCamera.transform;
 		Vector3 free = camera.position;
-		Assert.Equal("Monday,03.06.2013\nVillage\n0%", DayInfo());
+		Assert.Equal("Monday,03.06.2013\nVillage\n0%", DayInfo);
 		Assert.Equal(true, Button("Options"));
 
 		// the pool is locked: neither drawn nor focused
@@ -26,7 +26,7 @@ public class PlayTests : ChainTest
 		Assert.Equal(false, Button("End the day"));	// on the way, not selected yet
 		session.Wait(1f);
 		Assert.True((level.Home.GetComponent<InteractionArea>().GetWorldPoint().pos - camera.position).magnitude < 0.01f);
-		Assert.Equal("Monday,03.06.2013\nHome\n0%", DayInfo());
+		Assert.Equal("Monday,03.06.2013\nHome\n0%", DayInfo);
 		Assert.Equal(true, Button("End the day"));	// GameControl.OnSelect
 		Assert.Equal(true, Button("Leave"));
 		Assert.Equal(false, Button("Next"));
@@ -56,6 +56,6 @@ public class PlayTests : ChainTest
 		session.Drag(512, 100, 512, 700);
 		session.Wait(1f);
 		Assert.Equal(new Vector3(30f, 30f, 20f), camera.position);
-		Assert.Equal("Monday,03.06.2013\nHarbour\n0%", DayInfo());
+		Assert.Equal("Monday,03.06.2013\nHarbour\n0%", DayInfo);
 	}
 }

@@ -5,53 +5,12 @@ using Quest;
 using UnityEngine;
 using Xunit;
 
-// Base of the play, inventory and quest tests: what the HUD shows, and a start at a later point of the chain.
+// Base of the play, inventory and quest tests: what the HUD shows.
 public abstract class ChainTest : LevelTest
 {
-	static readonly string[] Areas = { "Fisher", "Pool", "Home", "Boat" };
-
-	// A new game's continue save moved to a point of the chain (quests "Q1=4 Q2=0", inventory "whistle bucket",
-	// unlocked places, the fisher's donator unlocked), then the app started again and Continue tapped.
-	protected DemoLevel ContinueAt(string quests, string items, params string[] unlocked)
-	{
-		NewGame();
-		GameData data = GameData.Load(42);
-		data.UpdateAvailableQuests(quests.Split(' ').Select(q => new QuestData { name = q.Split('=')[0], activeState = int.Parse(q.Split('=')[1]) }).ToList());
-		data.UpdatePlayerInventory(items.Split(' ').Select(i => new ItemData { name = i }).ToList());
-		foreach (string area in Areas)
-		{
-			data.SetCustomData("InteractionArea_" + area + "_locked", unlocked.Contains(area) ? 0 : 1);
-		}
-		data.SetCustomData("ItemDonator_Fisher_locked", 0);
-		data.Save(42);
-		return Relaunch();
-	}
-
-	// the app started again (without quitting first, as when it is killed), then Continue tapped
-	protected DemoLevel Relaunch()
-	{
-		Restart();
-		DemoLevel game = DemoLevel.Build();
-		session.Wait(1f);
-		session.Tap(512, 372);
-		session.Wait(2f);
-		return game;
-	}
-
-	// the game's logic and quests after a ContinueAt as well
-	protected static GameLogic Current
-	{
-		get { return (GameLogic)Object.FindObjectOfType(typeof(GameLogic)); }
-	}
-
 	protected static string Text(string key)
 	{
 		return LocaMgr.GetLocaText(key);
-	}
-
-	protected static string DayInfo()
-	{
-		return GUI.Drawn.Find(r => r.Style == "DayInfo").Text;
 	}
 
 	// the text in the dialog box, null when it is not shown
@@ -59,13 +18,6 @@ public abstract class ChainTest : LevelTest
 	{
 		int box = GUI.Drawn.FindIndex(r => r.Style == "Dialog" && r.Enabled);
 		return (box >= 0 && GUI.Drawn[box + 1].Kind == "Label") ? GUI.Drawn[box + 1].Text : null;
-	}
-
-	// a HUD button's state: null when hidden
-	protected static bool? Button(string text)
-	{
-		GUIDrawRecord button = Drawn("Button", text);
-		return (button != null) ? button.Enabled : (bool?)null;
 	}
 
 	// the item icons drawn in the inventory's slots, left to right
@@ -131,7 +83,7 @@ public class QuestTests : ChainTest
 		session.Wait(1.5f);
 
 		// Q1 done, Q2 begun by its PREQUEST: the fisher gave the hook, home the line
-		Assert.Equal("Monday,03.06.2013\nVillage\n20%", DayInfo());
+		Assert.Equal("Monday,03.06.2013\nVillage\n20%", DayInfo);
 		Assert.Equal("whistle bucket hook line", Slots());
 		session.Tap(279, 390);
 		session.Wait(1.5f);
@@ -144,7 +96,7 @@ public class QuestTests : ChainTest
 		session.Wait(1.5f);
 		session.Tap(88, 728);
 		session.Wait(5f);
-		Assert.StartsWith("Tuesday,04.06.2013\n", DayInfo());
+		Assert.StartsWith("Tuesday,04.06.2013\n", DayInfo);
 		session.Tap(964, 712);
 		session.Wait(1.5f);
 		session.Tap(279, 390);
@@ -161,8 +113,8 @@ public class QuestTests : ChainTest
 	[Fact]
 	public void OrdersAreCarriedOutOnEnteringAState()
 	{
-		DemoLevel game = ContinueAt("Q1=4 Q2=3 Q3=1", "whistle bucket", "Fisher", "Home", "Pool");
-		QuestManager quests = Current.QuestManager;
+		DemoLevel game = ContinueAt("Q1:4 Q2:3 Q3:1", "whistle bucket", "Fisher", "Home", "Pool");
+		QuestManager quests = Logic.QuestManager;
 		Assert.Null(Drawn("Texture", "icon_boat"));
 		Assert.False(quests.HasOceanQuestEvent());
 		session.Tap(279, 390);
@@ -171,13 +123,13 @@ public class QuestTests : ChainTest
 		session.Wait(0.5f);
 		Assert.Equal(Text("Mission.Q4Fisher_State1"), DialogText());
 		Assert.Equal("bucket map fuel medicine", Slots());	// scrolled to the last new item
-		Assert.True(Current.GameData.HasOceanDolphins);
+		Assert.True(Logic.GameData.HasOceanDolphins);
 		Assert.True(quests.HasOceanQuestEvent());
 		Assert.Equal("whistle", quests.GetCurrentRequiredItems().Single().name);
 		session.Tap(964, 712);
 		session.Wait(1.5f);
 		Assert.NotNull(Drawn("Texture", "icon_boat"));
-		Assert.EndsWith("\n60%", DayInfo());
+		Assert.EndsWith("\n60%", DayInfo);
 
 		// the boat reports the reached location (an instance named like the quest's prefab)
 		OceanLocation reached = (OceanLocation)Object.Instantiate(game.OceanLocationPrefab);
@@ -200,10 +152,10 @@ public class QuestTests : ChainTest
 	[Fact]
 	public void DailyQuestsDontCountAndTheLastQuestEndsTheGame()
 	{
-		ContinueAt("Q1=4 Q2=3 Q3=2 Q4=4 Q5=2 Daily=0 Gone=0", "whistle bucket fuel medicine", "Fisher", "Home", "Pool");
-		QuestManager quests = Current.QuestManager;
+		ContinueAt("Q1:4 Q2:3 Q3:2 Q4:4 Q5:2 Daily:0 Gone:0", "whistle bucket fuel medicine", "Fisher", "Home", "Pool");
+		QuestManager quests = Logic.QuestManager;
 		Assert.Contains("Quest not found: Gone", Log);
-		Assert.EndsWith("80%", DayInfo());
+		Assert.EndsWith("80%", DayInfo);
 		session.Tap(428, 571);
 		session.Wait(1.5f);
 		Assert.Equal(false, Button("End the day"));
@@ -218,7 +170,7 @@ public class QuestTests : ChainTest
 		Assert.True(quests.IsFinished);
 		Assert.False(quests.AreDailyQuestsDone());
 		Assert.Equal(100, quests.GetCompletion());
-		Assert.Null(Current.QuestManager);
+		Assert.Null(Logic.QuestManager);
 		Assert.False(File.Exists(Path.Combine(saveDir, "savegame42.dat")));
 	}
 
@@ -229,6 +181,7 @@ public class QuestTests : ChainTest
 	{
 		NewGame();
 		Relaunch();
+		Continue();
 		Assert.NotNull(Drawn("Texture", "icon_fisher"));
 		Assert.NotNull(Drawn("Texture", "icon_home"));
 		session.Tap(279, 390);
@@ -236,6 +189,7 @@ public class QuestTests : ChainTest
 		session.Tap(964, 608);
 		session.Wait(0.5f);
 		Relaunch();
+		Continue();
 		Rect fisher = Drawn("Texture", "icon_fisher").Rect;	// the camera is back where it was saved
 		session.Tap(fisher.center.x, fisher.center.y);
 		session.Wait(1.5f);
