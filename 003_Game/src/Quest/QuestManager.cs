@@ -260,6 +260,16 @@ namespace Quest
 			}
 
 			Debug.Log("Quest: " + quest.QuestTemplate.name + " State " + quest.CurrentState + "/" + quest.QuestTemplate.NumStates);
+			BeginState(quest);
+
+			// before the update, so the continue save written on it holds what the orders did
+			CarryOutOrders(quest, false);
+			RaiseQuestUpdate();
+		}
+
+		// the state's feeding and ocean tracking start empty; every actor is told the state
+		private void BeginState(QuestInstance quest)
+		{
 			fedDolfins[quest] = new List<DolfinStats>();
 			reachedLocations[quest] = new List<QuestEvent>();
 
@@ -267,10 +277,6 @@ namespace Quest
 			{
 				actor.OnQuestStateChange(quest.QuestTemplate, quest.CurrentState);
 			}
-
-			// before the update, so the continue save written on it holds what the orders did
-			CarryOutOrders(quest, false);
-			RaiseQuestUpdate();
 		}
 
 		private void EndQuest(QuestInstance quest)
@@ -617,12 +623,7 @@ namespace Quest
 				if (quest.IsDone)
 					continue;
 
-				fedDolfins[quest] = new List<DolfinStats>();
-				reachedLocations[quest] = new List<QuestEvent>();
-				foreach (QuestActor actor in FindActors())
-				{
-					actor.OnQuestStateChange(quest.QuestTemplate, quest.CurrentState);
-				}
+				BeginState(quest);
 				CarryOutOrders(quest, true);
 				Advance(quest);
 			}
