@@ -90,6 +90,7 @@ public class DayAndOutroTests : SaveLevelTest
 		Host.Quit();
 		Assert.False(File.Exists(SavePath("savegame42.dat")));
 
+		Relaunch();
 		Play("tap 512 292; wait 2");
 		Assert.Equal("Q1:0", Quests(Logic.QuestManager.CollectQuestData()));
 		Assert.StartsWith("Monday,03.06.2013", DayInfo);

@@ -64,15 +64,19 @@ public class PlayerTests : UnityTest
 
 		Assert.Equal(0, code);
 		Assert.Equal(new Vector2(800, 600), new Vector2(Screen.width, Screen.height));
-		Assert.Equal("http://127.0.0.1:9/news/", ((News.NewsSystem)Object.FindObjectOfType(typeof(News.NewsSystem))).newsUrl);
+		Assert.Equal("http://127.0.0.1:9/news/", News.NewsSystem.instance.newsUrl);
 		// the HUD laid out for 800 x 600, printed once: nothing runs after quit
 		string screen = output.ToString();
 		Assert.Contains("Button \"Options\" (632, 8, 160, 48) style=HudButton\n", screen);
 		Assert.Equal(screen.IndexOf("Options"), screen.LastIndexOf("Options"));
-		// the continue save in the data folder, written at quit: it holds where the drag took the camera
+		// the continue save in the data folder, written at quit: it holds where the drag took the camera (east of the start)
 		Assert.True(File.Exists(Path.Combine(data, "savegame42.dat")));
-		Assert.Equal(Camera.main.transform.position, Game.GameData.Load(42).Position);
-		Assert.True(Camera.main.transform.position.x > 0f);
+		Assert.True(Game.GameData.Load(42).Position.x > 0f);
+		// quitting destroys the scene: the analytics session ends with its counts, once
+		const string agent = "com.flurry.android.FlurryAgent.";
+		Assert.Equal(new[] { agent + "logEvent(\"Close\", {})", agent + "onEndSession(android.app.Activity)" }, AndroidJavaObject.Calls.GetRange(AndroidJavaObject.Calls.Count - 2, 2));
+		Assert.Single(AndroidJavaObject.Calls, call => call.Contains("onEndSession"));
+		Assert.Null(Object.FindObjectOfType(typeof(GameLogic)));
 	}
 
 	[Theory]

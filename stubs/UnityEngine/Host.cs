@@ -11,7 +11,8 @@
  *                                    Object.Instantiate(prefab) makes a live scene clone ("name(Clone)").
  *   Host.CreatePrefab(string name, Transform parent)
  *                                    a child GameObject inside a prefab (local pose identity).
- *   Host.Quit()                      sends OnApplicationQuit to every enabled behaviour of active objects.
+ *   Host.Quit()                      sends OnApplicationQuit to every enabled behaviour of active objects, then
+ *                                    destroys every scene object (OnDisable, then OnDestroy), as at the app's end.
  *   Host.Reset()                     for tests: every scene object and prefab is destroyed at once WITHOUT any
  *                                    message (no OnDisable / OnDestroy), so old references equal null;
  *                                    coroutines, pending Destroys and Time are reset.
@@ -126,6 +127,13 @@ namespace UnityEngine
 				if (mb.m_EnabledState)
 				{
 					Send(mb, "OnApplicationQuit");
+				}
+			}
+			foreach (GameObject go in s_Scene.ToArray())
+			{
+				if (go.transform.m_Parent == null)
+				{
+					DestroyNow(go);
 				}
 			}
 		}
