@@ -140,6 +140,7 @@ public partial class DemoLevel
 		popup.stylePopupClose = Style("ParentalClose", "btn_close", 48, 48, new RectOffset(0, 8, 8, 0));
 		popup.stylePopupCounter = Style("ParentalCounter", null, 64, 64, new RectOffset(0, 0, 160, 0));
 		popup.stylePopupOk = Style("ParentalOk", "button_bg", 240, 64, new RectOffset(0, 0, 232, 0));
+		popup.enabled = false;	// NewsGUI turns it on for its popup state only
 
 		flurry.activeInAndroid = true;
 		flurry.apiKeyAndroidFree = "DEMO-KEY";

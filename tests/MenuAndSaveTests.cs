@@ -50,6 +50,8 @@ public class MenuAndSaveTests : SaveLevelTest
 	public void MainMenu_NewGameNeedsAFreeSlot_ContinueTheContinueSave_LoadGameAUsedSlot()
 	{
 		AssertMainMenu(true, false, false);
+		Play("hold 512 488 6");	// where the parental popup's OK would be: the popup is off
+		Assert.Equal(News.GuiState.start, NewsGUI.state);
 		Play("tap 512 372; wait 1; tap 512 452; wait 1");
 		AssertMainMenu(true, false, false);
 
