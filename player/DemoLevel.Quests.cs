@@ -2,7 +2,7 @@
 /*
  * Five quests, each begun once the one before is done (PREQUEST), and a daily quest. The fisherman's
  * dialog text for a state is Mission.<quest><actor>_State<n> (loca tables). States and what ends them:
- *   Q1 S1 (Fisher and Home unlocked)  talk to the fisher, Next
+ *   Q1 S1 (whistle from home, Fisher and Home unlocked)  talk to the fisher, Next
  *      S2 (bucket given, fish donator unlocked)  take the fish (Donate button)
  *      S3 (pool unlocked)  feed both dolphins
  *      S4  leave the pool (visit)
@@ -40,7 +40,8 @@ public partial class DemoLevel
 			State(Event(QuestEvent.Type.DOLFINS_FEED)));
 
 		QuestTemplate q1 = Quest("Q1", "Q1",
-			State(Event(QuestEvent.Type.UNLOCK_LOCATION, fisherArea),
+			State(Event(QuestEvent.Type.HAS_ITEM, ItemRef("whistle"), home),
+				Event(QuestEvent.Type.UNLOCK_LOCATION, fisherArea),
 				Event(QuestEvent.Type.UNLOCK_LOCATION, Home.GetComponent<InteractionArea>()),
 				Event(QuestEvent.Type.NPC_DIALOG, talk)),
 			State(Event(QuestEvent.Type.HAS_ITEM, ItemRef("bucket"), fisher),

@@ -16,22 +16,12 @@ public partial class DemoLevel
 	{
 		foreach (string name in ItemNames)
 		{
-			Item(name, null);
-		}
-	}
-
-	// an item prefab (no parent) or a scene item below parent
-	GameObject Item(string name, Transform parent)
-	{
-		GameObject go = (parent == null) ? Host.CreatePrefab(name) : Obj(name, parent, Vector3.zero);
-		ItemComponent item = go.AddComponent<ItemComponent>();
-		item.Icon = Tex("icon_" + name, 64, 64);
-		item.LocaID = "Item." + name;
-		if (parent == null)
-		{
+			GameObject go = Host.CreatePrefab(name);
+			ItemComponent item = go.AddComponent<ItemComponent>();
+			item.Icon = Tex("icon_" + name, 64, 64);
+			item.LocaID = "Item." + name;
 			Items[name] = go;
 		}
-		return go;
 	}
 
 	ItemComponent ItemRef(string name)

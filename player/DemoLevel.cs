@@ -150,8 +150,6 @@ public partial class DemoLevel
 		{
 			itemManager.gameItems.Add(item.GetComponent<ItemComponent>());
 		}
-		// GameLogic hands the items below its object to a new game's inventory
-		Item("whistle", Game.transform);
 
 		BuildMenus(gui, logic, control);
 		Game.SetActive(true);

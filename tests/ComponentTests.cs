@@ -118,11 +118,12 @@ public class ComponentTests : LevelTest
 	[Fact]
 	public void ToolFunctions_NewGameItemsInHierarchyOrder()
 	{
-		Transform whistle = level.Game.transform.GetChild(0);
+		Transform hook = ((GameObject)Object.Instantiate(level.Items["hook"])).transform;
+		hook.parent = level.Game.transform;
 		((GameObject)Object.Instantiate(level.Items["fuel"])).transform.parent = level.Game.transform;
-		((GameObject)Object.Instantiate(level.Items["map"])).transform.parent = whistle;
+		((GameObject)Object.Instantiate(level.Items["map"])).transform.parent = hook;
 		NewGame();
-		string[] icons = { "icon_whistle", "icon_map", "icon_fuel" };
+		string[] icons = { "icon_hook", "icon_map", "icon_fuel" };
 		for (int i = 0; i < icons.Length; i++)
 		{
 			Assert.Equal(360 + 80 * i, Drawn("Texture", icons[i]).Rect.x);

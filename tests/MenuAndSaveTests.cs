@@ -64,6 +64,9 @@ public class MenuAndSaveTests : SaveLevelTest
 		Continue();
 		Assert.Equal("Q1:1", Quests(Logic.QuestManager.CollectQuestData()));
 		Assert.NotNull(Drawn("Button", "Options"));
+		Play(Options + ";" + QuitGame);
+		NewGame();	// a second new game in this run starts with the whistle too
+		Assert.NotNull(Drawn("Texture", "icon_whistle"));
 
 		// all three slots used (and the continue save from the quit): no new game
 		GameDataInfo info = GameDataInfo.Load();
