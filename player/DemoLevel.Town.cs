@@ -109,6 +109,8 @@ public partial class DemoLevel
 			Dolphin("DolphinRight", new Vector3(4f, 0f, 0f), jump.clip, spin.clip, failed),
 		};
 
+		// Interaction first: both set the inventory's render callback on select, the dolphins' must stand
+		Pool.AddComponent<Interaction>();
 		DolfinInteraction dolfins = Pool.AddComponent<DolfinInteraction>();
 		dolfins.DolfinLeft = Dolphins[0];
 		dolfins.DolfinRight = Dolphins[1];
@@ -127,7 +129,6 @@ public partial class DemoLevel
 		dolfins.trickFailedAnim = failed;
 		Pool.AddComponent<DolfinTricks>().trickList = new List<DolfinTrick> { jump, spin };
 		Pool.AddComponent<QuestActor>().LocaPrefix = "Pool";
-		Pool.AddComponent<Interaction>();
 	}
 
 	// arrow points in parts of the screen (GUI coordinates)

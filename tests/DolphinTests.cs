@@ -136,6 +136,7 @@ public class DolphinTests : FastForwardTest
 		FeedFrom(472, LeftX);
 		Assert.Equal(10, Stats(0).GetValue(DolfinStats.Attribute.Saturation));
 		Assert.NotNull(Drawn("Label", "1x"));
+		Assert.NotNull(Drawn("Texture", "icon_bucket_half"));	// the fish's icon shows the uses left
 		Assert.Equal(2, Current().activeState);	// the other one is still hungry
 
 		session.Tap(964, 608);	// Next lets the left one go
