@@ -158,12 +158,22 @@ public partial class DemoLevel
 			states.Add(dolfinState);
 			clips.AddRange(dolfinState.anims);
 		}
+		// called, it swims in to the pool's edge; let go, back out
+		List<DolfinStateTransition> transitions = new List<DolfinStateTransition>
+		{
+			Transition(DolfinControl.State.IdleWater, DolfinControl.State.IdleNear, Clip("dolphin_swim_in", 1f, WrapMode.Once)),
+			Transition(DolfinControl.State.IdleNear, DolfinControl.State.IdleWater, Clip("dolphin_swim_back", 1f, WrapMode.Once)),
+		};
+		foreach (DolfinStateTransition transition in transitions)
+		{
+			clips.AddRange(transition.anims);
+		}
 		clips.AddRange(extraClips);
 		AddAnimation(dolphin, clips.ToArray());
 
 		DolfinControl control = dolphin.AddComponent<DolfinControl>();
 		control.states = states;
-		control.transitions = new List<DolfinStateTransition>();
+		control.transitions = transitions;
 		control.HeadBone = Obj("Head", dolphin.transform, new Vector3(0f, 0.8f, 1f)).transform;
 		control.targetBone = Obj("Body", dolphin.transform, new Vector3(0f, 0.5f, 0f)).transform;
 
@@ -174,6 +184,15 @@ public partial class DemoLevel
 		stats.dolfinBars.BarX = 40f;
 		stats.dolfinBars.BarY = new float[] { 4f, 28f, 52f };
 		return dolphin;
+	}
+
+	static DolfinStateTransition Transition(DolfinControl.State source, DolfinControl.State target, AnimationClip clip)
+	{
+		DolfinStateTransition transition = new DolfinStateTransition();
+		transition.source = source;
+		transition.target = target;
+		transition.anims = new List<AnimationClip> { clip };
+		return transition;
 	}
 
 	// a place to tap: its box (local to the object), its icon and name at the box centre on screen

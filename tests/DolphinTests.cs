@@ -69,7 +69,8 @@ public abstract class FastForwardTest : LevelTest
 
 public class DolphinTests : FastForwardTest
 {
-	const float PoolX = 715, PoolY = 426, LeftX = 379, RightX = 645, DolphinY = 384;
+	// a called dolphin swims in from its place (LeftX or RightX, DolphinY) to the pool's edge (NearX, NearY)
+	const float PoolX = 715, PoolY = 426, LeftX = 379, RightX = 645, DolphinY = 384, NearX = 512, NearY = 435;
 
 	DolfinStats Stats(int dolphin)
 	{
@@ -89,19 +90,19 @@ public class DolphinTests : FastForwardTest
 	void Select(float x)
 	{
 		session.Tap(x, DolphinY);
-		session.Wait(0.5f);
+		session.Wait(1f);
 	}
 
-	void FeedFrom(float slotX, float x)
+	void FeedFrom(float slotX, float x = NearX, float y = NearY)
 	{
-		session.Drag(slotX, 712, x, DolphinY);
+		session.Drag(slotX, 712, x, y);
 		session.Wait(0.5f);
 	}
 
 	void Train()
 	{
 		session.Tap(852, 712);
-		session.Wait(0.5f);
+		session.Wait(1f);	// it swims out to show the trick
 		session.Tap(460, 712);	// the jump
 		session.Wait(0.5f);
 	}
@@ -123,26 +124,28 @@ public class DolphinTests : FastForwardTest
 		Select(LeftX);
 		Assert.Contains("Sound: snd_whistle", Log);
 		Assert.Equal(DolfinControl.State.IdleNear, Control(0).CurrentState);
+		Assert.Equal(new Vector3(12f, 0f, 14f), level.Dolphins[0].transform.position);	// swum in
 		Assert.Equal(DolfinControl.State.IdleWater, Control(1).CurrentState);
 		Assert.True(Bars(0).Enabled);
 		Assert.False(Bars(824).Enabled);
 		Assert.Null(Drawn("Texture", "icon_train"));	// no training before the tricks are unlocked
 
-		session.Drag(340, DolphinY, 430, DolphinY, 2f);	// one stroke period (1.5 s) on it
+		session.Drag(470, NearY, 560, NearY, 2f);	// one stroke period (1.5 s) on it
 		Assert.Equal(2, Stats(0).GetValue(DolfinStats.Attribute.Mood));
 		Assert.Equal(DolfinControl.State.IdleNear, Control(0).CurrentState);
 
 		Assert.NotNull(Drawn("Label", "2x"));
-		FeedFrom(472, LeftX);
+		FeedFrom(472);
 		Assert.Equal(10, Stats(0).GetValue(DolfinStats.Attribute.Saturation));
 		Assert.NotNull(Drawn("Label", "1x"));
 		Assert.NotNull(Drawn("Texture", "icon_bucket_half"));	// the fish's icon shows the uses left
 		Assert.Equal(2, Current().activeState);	// the other one is still hungry
 
-		session.Tap(964, 608);	// Next lets the left one go
-		session.Wait(0.5f);
+		session.Tap(964, 608);	// Next lets the left one go: it swims back
+		session.Wait(1f);
+		Assert.Equal(new Vector3(8f, 0f, 16f), level.Dolphins[0].transform.position);
 		Select(RightX);
-		FeedFrom(472, RightX);
+		FeedFrom(472);
 		Assert.Equal(10, Stats(1).GetValue(DolfinStats.Attribute.Saturation));
 		Assert.False(Holds("fish"));
 		Assert.True(Holds("bucket"));
@@ -162,7 +165,7 @@ public class DolphinTests : FastForwardTest
 		Select(LeftX);
 		Assert.NotNull(Drawn("Texture", "icon_train"));
 		session.Tap(852, 712);	// Train
-		session.Wait(0.5f);
+		session.Wait(1f);
 		Assert.True(Drawn("Button", "btn_trick_jump").Enabled);
 		Assert.False(Drawn("Button", "btn_trick_spin").Enabled);
 		Assert.Equal(448, Drawn("Label", "0/1").Rect.x);	// tries of the trick in training
@@ -208,11 +211,11 @@ public class DolphinTests : FastForwardTest
 		session.Tap(PoolX, PoolY);
 		session.Wait(1.5f);
 		Select(LeftX);
-		FeedFrom(472, RightX);
+		FeedFrom(472, RightX, DolphinY);
 		Assert.Equal(8, Stats(0).GetValue(DolfinStats.Attribute.Saturation));
 		Assert.Equal(8, Stats(1).GetValue(DolfinStats.Attribute.Saturation));
 		Assert.NotNull(Drawn("Label", "2x"));
-		FeedFrom(472, LeftX);
+		FeedFrom(472);
 		Assert.NotNull(Drawn("Label", "1x"));
 
 		session.Tap(964, 608);	// Next, then Leave
@@ -226,7 +229,7 @@ public class DolphinTests : FastForwardTest
 		session.Tap(PoolX, PoolY);
 		session.Wait(1.5f);
 		Select(RightX);
-		FeedFrom(552, RightX);
+		FeedFrom(552);
 		Assert.Equal(9, Stats(1).GetValue(DolfinStats.Attribute.Saturation));
 		Assert.Equal(8, Stats(1).GetValue(DolfinStats.Attribute.Health));
 		Assert.Equal(3, Current().activeState);	// both fed, the left one earlier

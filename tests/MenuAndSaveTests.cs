@@ -108,8 +108,8 @@ public class MenuAndSaveTests : SaveLevelTest
 		// Q1 played through (20%), a day ended at home, the camera panned; saved into the slot New game took
 		NewGame();
 		Play(Fisher + ";" + Next + "; tap 852 712; wait 0.5;" + Leave + "; tap 715 426; wait 1.5;" +
-			"tap 379 384; wait 0.5; drag 472 712 379 384; wait 0.5; tap 964 608; wait 0.5;" +
-			"tap 645 384; wait 0.5; drag 472 712 645 384; wait 0.5; tap 964 608; wait 0.5;" + Leave +
+			"tap 379 384; wait 1; drag 472 712 512 435; wait 0.5; tap 964 608; wait 1;" +
+			"tap 645 384; wait 1; drag 472 712 512 435; wait 0.5; tap 964 608; wait 1;" + Leave +
 			"; tap 428 571; wait 1.5; tap 88 728; wait 5;" + Leave + "; drag 700 300 500 200; wait 2;" + Options + "; tap 512 303; wait 0.2");
 		string saved = Snapshot();
 		Assert.Equal("04.06.2013 Q1:4 Q2:0 whistle bucket hook line Fisher Pool DolphinLeft-locked DolphinRight-locked Home Boat-locked" +

@@ -72,11 +72,11 @@ public class QuestTests : ChainTest
 		foreach (int x in new[] { 379, 645 })
 		{
 			session.Tap(x, 384);
+			session.Wait(1f);
+			session.Drag(472, 712, 512, 435);	// where it has swum in to
 			session.Wait(0.5f);
-			session.Drag(472, 712, x, 384);
-			session.Wait(0.5f);
-			session.Tap(964, 608);
-			session.Wait(0.5f);
+			session.Tap(964, 608);	// Next lets it swim back
+			session.Wait(1f);
 		}
 		Assert.Equal("whistle bucket", Slots());	// the fish used up
 		session.Tap(964, 712);
