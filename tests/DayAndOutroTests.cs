@@ -106,5 +106,20 @@ public class DayAndOutroTests : SaveLevelTest
 		Assert.Contains("Sound: music_storm", Log);
 		session.Wait(4.5f);
 		Assert.Equal("Q1:4 Q2:3 Q3:2 Q4:4 Q5:1 Daily:0", Quests(Logic.QuestManager.CollectQuestData()));
+		Play(Leave);
+		TapIcon("icon_fisher");	// the main quest's text stands, not the daily quest's it began
+		Assert.NotNull(Drawn("Label", LocaMgr.GetLocaText("Mission.Q5Fisher_State2")));
+	}
+
+	// The day's end advances Q5 and begins the daily quest again: the fisher keeps Q5's text.
+	[Fact]
+	public void DayEnd_KeepsTheMainQuestsTextOverTheDailyQuests()
+	{
+		ContinueAt("Q1:4 Q2:3 Q3:2 Q4:4 Q5:1 Daily:1", "medicine");
+		TapIcon("icon_home");
+		Play(EndTheDay + "; wait 4.5;" + Leave);
+		Assert.Equal("Q1:4 Q2:3 Q3:2 Q4:4 Q5:2 Daily:0", Quests(Logic.QuestManager.CollectQuestData()));
+		TapIcon("icon_fisher");
+		Assert.NotNull(Drawn("Label", LocaMgr.GetLocaText("Mission.Q5Fisher_State3")));
 	}
 }

@@ -8,7 +8,7 @@
  * player does (unlocking, removing items, dolphins, storm, daily quests, ...) and counts them
  * complete; a MINI_GAME prefab is instantiated and reports MINI_GAME itself when it is done.
  * Daily quests (named by ACTIVATE_DAILY_QUEST) begin again each FINISH_DAY and don't count for
- * IsFinished and GetCompletion.
+ * IsFinished and GetCompletion; their states are told to the actors only while no other quest runs.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -267,11 +267,14 @@ namespace Quest
 			RaiseQuestUpdate();
 		}
 
-		// the state's feeding and ocean tracking start empty; every actor is told the state
+		// the state's feeding and ocean tracking start empty; every actor is told the state, but a daily
+		// quest's only while no other quest runs: the main quest's text is the one that stands
 		private void BeginState(QuestInstance quest)
 		{
 			fedDolfins[quest] = new List<DolfinStats>();
 			reachedLocations[quest] = new List<QuestEvent>();
+			if (IsDaily(quest.QuestTemplate) && quests.Exists(other => !other.IsDone && !IsDaily(other.QuestTemplate)))
+				return;
 
 			foreach (QuestActor actor in FindActors())
 			{
