@@ -11,8 +11,8 @@
  *      S3  talk to the fisher, Next
  *   Q3 S1 (dolphins saturated, tricks unlocked)  both dolphins show the first trick
  *      S2  talk to the fisher, Next
- *   Q4 S1 (boat unlocked, map, fuel and medicine given: five items, the inventory scrolls; dolphins may
- *         come to the ocean)  reach the ocean location
+ *   Q4 S1 (boat and home's fuel donator unlocked, map, fuel and medicine given: five items, the inventory
+ *         scrolls; dolphins may come to the ocean)  reach the ocean location
  *      S2 (boat locked, map removed)  leave the boat (visit); the town is hidden while the boat is out,
  *         and hidden actors miss quest changes, so the fisher's dialog waits for the next state
  *      S3  talk to the fisher, Next
@@ -70,6 +70,7 @@ public partial class DemoLevel
 		QuestTemplate q4 = Quest("Q4", "Q4",
 			State(Event(QuestEvent.Type.PREQUEST, q3),
 				Event(QuestEvent.Type.UNLOCK_LOCATION, boat),
+				Event(QuestEvent.Type.UNLOCK_ITEMDONATOR, Home.GetComponent<ItemDonator>()),
 				Event(QuestEvent.Type.HAS_ITEM, ItemRef("map"), fisher),
 				Event(QuestEvent.Type.HAS_ITEM, ItemRef("fuel"), fisher),
 				Event(QuestEvent.Type.HAS_ITEM, ItemRef("medicine"), fisher),

@@ -55,6 +55,11 @@ public partial class DemoLevel
 		Home = Obj("Home", town, new Vector3(-4f, 0f, 6f));
 		Area(Home, "Location.Home", new Vector3(0f, 1.5f, 0f), new Vector3(6f, 4f, 6f));
 		Home.AddComponent<GameControl>();
+		// fuel for another boat trip, once a day, once Q4 unlocks it
+		ItemDonator fuel = Home.AddComponent<ItemDonator>();
+		fuel.item = new ItemDonation();
+		fuel.item.giveItem = ItemRef("fuel");
+		fuel.respawnOnNextDay = true;
 		Home.AddComponent<QuestActor>().LocaPrefix = "Home";
 
 		House = Obj("House", town, new Vector3(-10f, 0f, 4f));

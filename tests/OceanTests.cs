@@ -118,6 +118,20 @@ public class OceanTests : FastForwardTest
 		Assert.Null(Ocean());
 		Assert.Equal(0, Current().activeState);
 		Assert.Equal(0.5f, Drawn("Texture", "btn_boat").Color.a);	// no fuel left for another trip
+
+		session.Wait(1f);	// the fade ends
+		session.Tap(964, 712);	// leave; home hands out fuel (Donate), and the boat can go again
+		session.Wait(1.5f);
+		session.Tap(428, 571);
+		session.Wait(1.5f);
+		session.Tap(852, 712);
+		session.Wait(0.5f);
+		Assert.True(Holds("fuel"));
+		session.Tap(964, 712);
+		session.Wait(1.5f);
+		session.Tap(585, 220);
+		session.Wait(1.5f);
+		Assert.Equal(1f, Drawn("Texture", "btn_boat").Color.a);
 	}
 
 	[Fact]
