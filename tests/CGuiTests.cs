@@ -106,7 +106,7 @@ public class CGuiTests : UnityTest
 		Frames(1);
 
 		Assert.Equal(new Rect(256, 192, 512, 384), Drawn("Box", "Options").Rect);
-		Assert.Equal(new Rect(412, 202, 200, 22), Drawn("Label", "New game").Rect);
+		Assert.Equal(new Rect(412, 202, 200, 24), Drawn("Label", "New game").Rect);
 		Assert.Equal(new Rect(614, 493, 128, 64), Drawn("Button", "Yes").Rect);
 		Assert.Equal(new Rect(0, 0, 100, 50), Drawn("Button", "").Rect);	// a key without text stays empty
 		Assert.Equal(4, GUI.Drawn.Count);
@@ -117,13 +117,13 @@ public class CGuiTests : UnityTest
 	[InlineData(Type.Box, SizeMode.Parent, 0.5, 0.25, SizeMode.Parent, 0.1, 0.1, TextAnchor.MiddleCenter, 240, 145, 200, 50)]
 	[InlineData(Type.Box, SizeMode.ParentWidth, 0.1, 0.1, SizeMode.ParentWidth, 0.1, 0.1, TextAnchor.LowerRight, 500, 250, 40, 40)]
 	[InlineData(Type.Box, SizeMode.ParentHeight, 0.5, 0.25, SizeMode.ParentHeight, 0.1, 0.2, TextAnchor.UpperRight, 420, 90, 100, 50)]
-	[InlineData(Type.Button, SizeMode.Self, 2, 1, SizeMode.Self, 0.5, 0.5, TextAnchor.LowerCenter, 300, 234, 64, 32)]
-	[InlineData(Type.Button, SizeMode.Content, 1, 1, SizeMode.Content, 3, 4, TextAnchor.MiddleLeft, 103, 140, 48, 28)]
-	[InlineData(Type.Label, SizeMode.Content, 150, 1, SizeMode.Pixel, 0, 0, TextAnchor.LowerLeft, 100, 228, 150, 22)]
+	[InlineData(Type.Button, SizeMode.Self, 2, 1, SizeMode.Self, 0.5, 0.5, TextAnchor.LowerCenter, 300, 242, 32, 16)]
+	[InlineData(Type.Button, SizeMode.Content, 1, 1, SizeMode.Content, 3, 4, TextAnchor.MiddleLeft, 103, 138, 40, 32)]
+	[InlineData(Type.Label, SizeMode.Content, 150, 1, SizeMode.Pixel, 0, 0, TextAnchor.LowerLeft, 100, 226, 150, 24)]
 	public void Layout_SizeAndPositionModesAndAnchors(Type type, SizeMode sizeMode, float w, float h, SizeMode positionMode, float px, float py,
 		TextAnchor anchor, float x, float y, float width, float height)
 	{
-		// the menu is a 400 x 200 window at (100, 50); the default skin's button has a 32 x 32 background
+		// the menu is a 400 x 200 window at (100, 50); the default skin's button has a 16 x 16 background
 		cGUISystem.GetLocalizedText = key => key;
 		cGUIMenu menu = MenuOf("M", At(El("E", type, "Yes", sizeMode, w, h, anchor), positionMode, px, py));
 		menu.sizeMode = SizeMode.Pixel;

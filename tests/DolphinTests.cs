@@ -173,7 +173,7 @@ public class DolphinTests : FastForwardTest
 		session.Tap(460, 712);
 		session.Wait(0.5f);
 		// the jump's arrow to trace: its three points (big dots) with small dots between them
-		Assert.Equal(new float[] { 307, 512, 717 }, GUI.Drawn.FindAll(r => r.Text == "UnityWhite" && r.Rect.width > 30).ConvertAll(r => Mathf.Round(r.Rect.center.x)));
+		Assert.Equal(new float[] { 307, 512, 717 }, GUI.Drawn.FindAll(r => r.Text == "white" && r.Rect.width > 30).ConvertAll(r => Mathf.Round(r.Rect.center.x)));
 		Assert.Null(Drawn("Texture", "icon_whistle"));	// no inventory while training
 		session.Drag(512, 200, 512, 600);	// across the arrow, not along it
 		Assert.Contains("Sound: snd_negative", Log);
@@ -256,7 +256,7 @@ public class DolphinTests : FastForwardTest
 		Select(LeftX);
 		Train();
 		Assert.True(Plays(0, "trick_failed"));
-		Assert.Null(GUI.Drawn.Find(r => r.Text == "UnityWhite"));	// no arrow to trace
+		Assert.Null(GUI.Drawn.Find(r => r.Text == "white"));	// no arrow to trace
 		session.Wait(2f);
 		Assert.Equal(448, Drawn("Label", "0/1").Rect.x);
 	}

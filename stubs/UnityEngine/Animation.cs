@@ -5,21 +5,21 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
-		Once = 1,
-		Loop = 2
+		Default,
+		Once,
+		Loop
 	}
 
 	public enum PlayMode
 	{
-		StopSameLayer = 0,
-		StopAll = 4
+		StopSameLayer,
+		StopAll
 	}
 
 	public enum QueueMode
 	{
-		CompleteOthers = 0,
-		PlayNow = 2
+		CompleteOthers,
+		PlayNow
 	}
 
 	public class AnimationClip : Object
@@ -169,7 +169,7 @@ namespace UnityEngine
 		{
 			AnimationState state = this[animation];
 			if (state == null)
-				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
+				Debug.LogWarning("Animation: " + name + " has no clip called " + animation + "; nothing plays.");
 			return state;
 		}
 

@@ -8,8 +8,8 @@ namespace UnityEngine
 {
 	public enum NetworkReachability
 	{
-		NotReachable = 0,
-		ReachableViaLocalAreaNetwork = 2
+		NotReachable,
+		ReachableViaLocalAreaNetwork
 	}
 
 	public static class Application

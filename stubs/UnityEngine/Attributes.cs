@@ -18,11 +18,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
+		internal readonly Type required;
 
 		public RequireComponent(Type requiredComponent)
 		{
-			m_Type0 = requiredComponent;
+			required = requiredComponent;
 		}
 	}
 

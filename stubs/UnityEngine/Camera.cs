@@ -7,7 +7,7 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
+		public Color backgroundColor = Color.black;
 
 		// the enabled Camera on the active GameObject tagged "MainCamera"
 		public static Camera main

@@ -260,7 +260,7 @@ namespace UnityEngine
 		{
 			if (image == null)
 			{
-				Debug.LogWarning("null texture passed to GUI.DrawTexture");
+				Debug.LogWarning("GUI.DrawTexture: no texture given, nothing drawn.");
 				return;
 			}
 			Record("Texture", image.name ?? string.Empty, string.Empty, FitTexture(position, image, scaleMode));
@@ -270,7 +270,7 @@ namespace UnityEngine
 		{
 			if (image == null)
 			{
-				Debug.LogWarning("null texture passed to GUI.DrawTextureWithTexCoords");
+				Debug.LogWarning("GUI.DrawTextureWithTexCoords: no texture given, nothing drawn.");
 				return;
 			}
 			Record("Texture", image.name ?? string.Empty, string.Empty, position);
@@ -322,45 +322,34 @@ namespace UnityEngine
 			}
 		}
 
-		// Roughly the values of Unity's built-in game skin.
+		// The skin in use until the game sets its own: plain white text, the same 4 px all round for
+		// border, margin and padding, and a blank background for boxes and buttons.
 		private static GUISkin CreateDefaultSkin()
 		{
 			GUISkin result = new GUISkin();
-			result.name = "GameSkin";
-
-			result.box = new GUIStyle();
-			result.box.name = "box";
-			result.box.normal.background = DefaultTexture("box");
-			result.box.normal.textColor = new Color(0.8f, 0.8f, 0.8f, 1f);
-			result.box.border = new RectOffset(6, 6, 6, 6);
-			result.box.margin = new RectOffset(4, 4, 4, 4);
-			result.box.padding = new RectOffset(4, 4, 4, 4);
-			result.box.alignment = TextAnchor.UpperCenter;
-
-			result.button = new GUIStyle();
-			result.button.name = "button";
-			result.button.normal.background = DefaultTexture("button");
-			result.button.normal.textColor = new Color(0.9f, 0.9f, 0.9f, 1f);
-			result.button.border = new RectOffset(6, 6, 6, 4);
-			result.button.margin = new RectOffset(4, 4, 4, 4);
-			result.button.padding = new RectOffset(6, 6, 3, 3);
-			result.button.alignment = TextAnchor.MiddleCenter;
-
-			result.label = new GUIStyle();
-			result.label.name = "label";
-			result.label.normal.textColor = new Color(0.9f, 0.9f, 0.9f, 1f);
-			result.label.margin = new RectOffset(4, 4, 4, 4);
-			result.label.padding = new RectOffset(2, 2, 3, 3);
+			result.name = "default";
+			result.box = PlainStyle("box", true, TextAnchor.UpperCenter);
+			result.button = PlainStyle("button", true, TextAnchor.MiddleCenter);
+			result.label = PlainStyle("label", false, TextAnchor.UpperLeft);
 			result.label.wordWrap = true;
-
 			return result;
 		}
 
-		private static Texture2D DefaultTexture(string name)
+		private static GUIStyle PlainStyle(string name, bool framed, TextAnchor alignment)
 		{
-			Texture2D texture = new Texture2D(32, 32);
-			texture.name = name;
-			return texture;
+			GUIStyle style = new GUIStyle();
+			style.name = name;
+			style.normal.textColor = Color.white;
+			style.margin = new RectOffset(4, 4, 4, 4);
+			style.padding = new RectOffset(4, 4, 4, 4);
+			style.alignment = alignment;
+			if (framed)
+			{
+				style.border = new RectOffset(4, 4, 4, 4);
+				style.normal.background = new Texture2D(16, 16);
+				style.normal.background.name = name;
+			}
+			return style;
 		}
 
 		private static string TextOf(GUIContent content)
@@ -487,7 +476,7 @@ namespace UnityEngine
 		{
 			if (clipStack.Count == 0)
 			{
-				Debug.LogError("GUI Error: You are popping more GUIClips than you pushed. Make sure they are balanced.");
+				Debug.LogError("GUI: EndGroup or EndScrollView without an open group or scroll view.");
 				return;
 			}
 			clip = clipStack.Pop();

@@ -17,7 +17,7 @@ namespace UnityEngine
 			{
 				return style;
 			}
-			Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'");
+			Debug.LogWarning("GUISkin " + name + ": no style named " + styleName + ", an empty one is used.");
 			return GUIStyle.none;
 		}
 

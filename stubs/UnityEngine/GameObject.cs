@@ -77,14 +77,14 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				if (GetComponent(rc.m_Type0) == null)
+				if (GetComponent(rc.required) == null)
 				{
-					AddComponent(rc.m_Type0);
+					AddComponent(rc.required);
 				}
 			}
 			if (componentType == typeof(Transform))
 			{
-				Debug.LogError("Can't add component 'Transform' to " + name + " because such a component is already added to the game object!");
+				Debug.LogError("AddComponent: " + name + " has its Transform from the start and gets no second one.");
 				return null;
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -186,7 +186,7 @@ namespace UnityEngine
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				Debug.LogError("SendMessage: no behaviour on " + name + " has a method " + methodName + ".");
 			}
 		}
 

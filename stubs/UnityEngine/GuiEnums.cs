@@ -3,20 +3,20 @@ namespace UnityEngine
 {
 	public enum TextAnchor
 	{
-		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
-		MiddleLeft = 3,
-		MiddleCenter = 4,
-		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8
+		UpperLeft,
+		UpperCenter,
+		UpperRight,
+		MiddleLeft,
+		MiddleCenter,
+		MiddleRight,
+		LowerLeft,
+		LowerCenter,
+		LowerRight
 	}
 
 	public enum ScaleMode
 	{
-		StretchToFill = 0,
-		ScaleToFit = 2
+		StretchToFill,
+		ScaleToFit
 	}
 }

@@ -431,7 +431,7 @@ namespace UnityEngine
 			}
 			else if (obj is Transform)
 			{
-				Debug.LogError("Destroying the Transform component is not permitted; destroy the GameObject instead.");
+				Debug.LogError("Destroy: the Transform of " + obj.name + " goes only with its GameObject; it stays.");
 			}
 			else if (obj is Component)
 			{
@@ -475,7 +475,7 @@ namespace UnityEngine
 			}
 			if (!IsLive(owner))
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("StartCoroutine: " + owner.name + " is not active in the scene, so its routine does not run.");
 				return null;
 			}
 			Coroutine c = new Coroutine(owner, routine);

@@ -78,7 +78,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		RightArrow = 275,
-		LeftArrow = 276
+		RightArrow,
+		LeftArrow
 	}
 }

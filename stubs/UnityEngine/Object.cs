@@ -30,7 +30,8 @@ namespace UnityEngine
 
 		public override string ToString()
 		{
-			return IsDead(this) ? "null" : name + " (" + GetType().FullName + ")";
+			// for the log: the kind of object and its name
+			return GetType().Name + " '" + name + "'" + (IsDead(this) ? ", destroyed" : "");
 		}
 
 		// Like Unity: a destroyed object compares equal to null and converts to false.
@@ -94,7 +95,7 @@ namespace UnityEngine
 		{
 			if (IsDead(original))
 			{
-				throw new ArgumentException("The thing you want to instantiate is null.");
+				throw new ArgumentException("Instantiate needs an object to copy, and got null or a destroyed one.");
 			}
 			return Cloner.Clone(original);
 		}

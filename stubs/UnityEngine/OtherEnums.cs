@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public enum FogMode
 	{
-		Linear = 1,
-		ExponentialSquared = 3
+		Linear,
+		ExponentialSquared
 	}
 }

@@ -5,47 +5,47 @@ namespace UnityEngine
 {
 	public struct Rect
 	{
-		float m_XMin;
-		float m_YMin;
-		float m_Width;
-		float m_Height;
+		float left;
+		float top;
+		float w;
+		float h;
 
 		public Rect(float left, float top, float width, float height)
 		{
-			m_XMin = left;
-			m_YMin = top;
-			m_Width = width;
-			m_Height = height;
+			this.left = left;
+			this.top = top;
+			w = width;
+			h = height;
 		}
 
-		public float x { get { return m_XMin; } set { m_XMin = value; } }
-		public float y { get { return m_YMin; } set { m_YMin = value; } }
-		public float width { get { return m_Width; } set { m_Width = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
+		public float x { get { return left; } set { left = value; } }
+		public float y { get { return top; } set { top = value; } }
+		public float width { get { return w; } set { w = value; } }
+		public float height { get { return h; } set { h = value; } }
 
 		public Vector2 center
 		{
-			get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
+			get { return new Vector2(left + w / 2f, top + h / 2f); }
 		}
 
 		public float xMin
 		{
-			get { return m_XMin; }
+			get { return left; }
 		}
 
 		public float yMin
 		{
-			get { return m_YMin; }
+			get { return top; }
 		}
 
 		public float xMax
 		{
-			get { return m_Width + m_XMin; }
+			get { return left + w; }
 		}
 
 		public float yMax
 		{
-			get { return m_Height + m_YMin; }
+			get { return top + h; }
 		}
 
 		public bool Contains(Vector2 point)

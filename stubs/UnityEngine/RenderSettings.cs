@@ -5,9 +5,10 @@ namespace UnityEngine
 	{
 		public static Material skybox { get; set; }
 		public static bool fog { get; set; }
-		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+		// nothing is drawn, so the fog needs no defaults: the game sets what it uses
+		public static FogMode fogMode { get; set; }
 		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; } = 300f;
+		public static float fogEndDistance { get; set; }
 		public static Color fogColor { get; set; }
 	}
 }

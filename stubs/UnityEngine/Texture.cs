@@ -33,8 +33,8 @@ namespace UnityEngine
 			{
 				if (white == null)
 				{
-					white = new Texture2D(4, 4);
-					white.name = "UnityWhite";
+					white = new Texture2D(1, 1);
+					white.name = "white";
 				}
 				return white;
 			}

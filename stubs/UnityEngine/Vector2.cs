@@ -17,10 +17,10 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 up { get { return new Vector2(0f, 1f); } }
 
-		public void Set(float new_x, float new_y)
+		public void Set(float x, float y)
 		{
-			x = new_x;
-			y = new_y;
+			this.x = x;
+			this.y = y;
 		}
 
 		public float sqrMagnitude { get { return x * x + y * y; } }

@@ -79,7 +79,7 @@ namespace UnityEngine
 
 		public static bool operator ==(Vector3 lhs, Vector3 rhs)
 		{
-			return (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
+			return (lhs - rhs).magnitude < 1e-5f;	// closer than this counts as the same point
 		}
 
 		public static bool operator !=(Vector3 lhs, Vector3 rhs)

@@ -18,12 +18,12 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public void Set(float new_x, float new_y, float new_z, float new_w)
+		public void Set(float x, float y, float z, float w)
 		{
-			x = new_x;
-			y = new_y;
-			z = new_z;
-			w = new_w;
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
 		}
 
 		public override string ToString()

@@ -41,16 +41,17 @@ namespace UnityEngine
 			get { return TextAsset.Decode(bytes); }
 		}
 
-		// a new texture on each access, like Unity; data that is no PNG gives an 8x8 texture named "?"
+		// a new texture on each access, named after the file; data that is no PNG gives a blank 1 x 1 texture
 		public Texture2D texture
 		{
 			get
 			{
-				Texture2D result = Texture2D.FromPng(bytes, Path.GetFileNameWithoutExtension(url.Split('?')[0]));
+				string name = Path.GetFileNameWithoutExtension(url.Split('?')[0]);
+				Texture2D result = Texture2D.FromPng(bytes, name);
 				if (result == null)
 				{
-					result = new Texture2D(8, 8);
-					result.name = "?";
+					result = new Texture2D(1, 1);
+					result.name = name;
 				}
 				return result;
 			}
