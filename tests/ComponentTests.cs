@@ -241,19 +241,19 @@ public class GestureMessageTests : UnityTest
 		List<string> target = other.GetComponent<Receiver>().Got;
 		TBTap tap = go.GetComponent<TBTap>();
 		TBLongPress press = go.GetComponent<TBLongPress>();
-		tap.OnTap += t => own.Add("event " + t.FingerIndex + " " + t.FingerPos);
-		press.OnLongPress += p => own.Add("event " + p.FingerIndex + " " + p.FingerPos);
+		tap.OnTap += t => own.Add("event " + t.FingerIndex + " " + t.FingerPos.x + "," + t.FingerPos.y);
+		press.OnLongPress += p => own.Add("event " + p.FingerIndex + " " + p.FingerPos.x + "," + p.FingerPos.y);
 
 		Assert.True(tap.RaiseTap(1, new Vector2(10f, 20f)));
 		Assert.True(press.RaiseLongPress(2, new Vector2(30f, 40f)));
-		Assert.Equal(new[] { "event 1 (10.0, 20.0)", "tap 1", "event 2 (30.0, 40.0)", "press 2" }, own);
+		Assert.Equal(new[] { "event 1 10,20", "tap 1", "event 2 30,40", "press 2" }, own);
 
 		own.Clear();
 		tap.message.target = other;
 		press.message.enabled = false;
 		Assert.True(tap.RaiseTap(3, Vector2.zero));
 		Assert.True(press.RaiseLongPress(4, Vector2.zero));
-		Assert.Equal(new[] { "event 3 (0.0, 0.0)", "event 4 (0.0, 0.0)" }, own);
+		Assert.Equal(new[] { "event 3 0,0", "event 4 0,0" }, own);
 		Assert.Equal(new[] { "tap 3" }, target);
 	}
 }

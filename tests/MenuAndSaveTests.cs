@@ -81,6 +81,12 @@ public class MenuAndSaveTests : SaveLevelTest
 		Assert.Equal(3, GUI.Drawn.FindAll(r => r.Text == "Load").Count);
 	}
 
+	// a position as the screen printer writes rects
+	static string Pos(Vector3 p)
+	{
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.#}, {1:0.#}, {2:0.#})", p.x, p.y, p.z);
+	}
+
 	// what a save game holds, as the running game shows it
 	static string Snapshot()
 	{
@@ -99,7 +105,7 @@ public class MenuAndSaveTests : SaveLevelTest
 		{
 			text.Append(" dolphin:").Append(stats.GetValue(0)).Append(stats.GetValue(1)).Append(stats.GetValue(2));
 		}
-		return text.Append(' ').Append(Camera.main.transform.position).ToString();
+		return text.Append(' ').Append(Pos(Camera.main.transform.position)).ToString();
 	}
 
 	[Fact]
@@ -113,7 +119,7 @@ public class MenuAndSaveTests : SaveLevelTest
 			"; tap 428 571; wait 1.5; tap 88 728; wait 5;" + Leave + "; drag 700 300 500 200; wait 2;" + Options + "; tap 512 303; wait 0.2");
 		string saved = Snapshot();
 		Assert.Equal("04.06.2013 Q1:4 Q2:0 whistle bucket hook line Fisher Pool DolphinLeft-locked DolphinRight-locked Home Boat-locked" +
-			" donator-locked:False dolphin:740 dolphin:740 (12.0, 30.0, -16.0)", saved);
+			" donator-locked:False dolphin:740 dolphin:740 (12, 30, -16)", saved);
 
 		Relaunch();
 		Play("tap 512 452; wait 1");
@@ -139,10 +145,10 @@ public class MenuAndSaveTests : SaveLevelTest
 		Play(Fisher + ";" + Next);
 		Assert.Equal("Q1:1", Quests(GameData.Load(42).GetQuestData()));
 		Play(Leave + "; drag 700 300 500 200; wait 2");
-		string camera = Camera.main.transform.position.ToString();
-		Assert.NotEqual(camera, GameData.Load(42).Position.ToString());
+		string camera = Pos(Camera.main.transform.position);
+		Assert.NotEqual(camera, Pos(GameData.Load(42).Position));
 		Host.Quit();
-		Assert.Equal(camera, GameData.Load(42).Position.ToString());
+		Assert.Equal(camera, Pos(GameData.Load(42).Position));
 	}
 
 	[Fact]
@@ -212,8 +218,8 @@ public class MenuAndSaveTests : SaveLevelTest
 		int locked;
 		Assert.False(loaded.GetCustomData("InteractionArea_Pool_locked", out locked));
 		Assert.True(loaded.GetCustomData("InteractionArea_Boat_locked", out locked));
-		Assert.Equal("Default.Wednesday 05.06.2013 (1.0, 2.0, 3.0) 0,0,0 0,0,7 3,1 True True 1 Q2:1 fish,",
-			string.Join(" ", loaded.CurrentWeekDay, loaded.CurrentDate, loaded.Position, string.Join(",", loaded.DolfinL), string.Join(",", loaded.DolfinR),
+		Assert.Equal("Default.Wednesday 05.06.2013 (1, 2, 3) 0,0,0 0,0,7 3,1 True True 1 Q2:1 fish,",
+			string.Join(" ", loaded.CurrentWeekDay, loaded.CurrentDate, Pos(loaded.Position), string.Join(",", loaded.DolfinL), string.Join(",", loaded.DolfinR),
 				string.Join(",", loaded.SuccesfulTricks), loaded.DolfinTricksUnlocked, loaded.HasOceanDolphins, locked, Quests(loaded.GetQuestData()),
 				string.Join(",", Array.ConvertAll(loaded.GetPlayerInventory(), item => item.name))));
 	}

@@ -4,19 +4,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-	[StructLayout(LayoutKind.Explicit)]
+	// one argument of a raw call: the handle of the object passed
 	public struct jvalue
 	{
-		[FieldOffset(0)] public bool z;
-		[FieldOffset(0)] public int i;
-		[FieldOffset(0)] public long j;
-		[FieldOffset(0)] public float f;
-		[FieldOffset(0)] public double d;
-		[FieldOffset(0)] public IntPtr l;
+		public IntPtr l;
 	}
 
 	public class AndroidJavaObject : IDisposable
@@ -126,13 +120,10 @@ namespace UnityEngine
 				int index = map.FindIndex(e => e.Key == key);
 				KeyValuePair<string, string> entry = new KeyValuePair<string, string>(key, Text(args[1]));
 				if (index < 0)
-				{
 					map.Add(entry);
-					return null;
-				}
-				string previous = map[index].Value;
-				map[index] = entry;
-				return new AndroidJavaObject("java.lang.String", value: previous);
+				else
+					map[index] = entry;
+				return null;
 			}
 			Record(className + "." + methodName, args);
 			return null;
@@ -222,26 +213,15 @@ namespace UnityEngine
 			return AndroidJavaObject.MethodID(methodName);
 		}
 
+		// the callers pass Java objects only
 		public static jvalue[] CreateJNIArgArray(object[] args)
 		{
 			jvalue[] result = new jvalue[args.Length];
 			for (int n = 0; n < args.Length; n++)
 			{
-				object arg = args[n];
-				if (arg is AndroidJavaObject)
-					result[n].l = ((AndroidJavaObject)arg).GetRawObject();
-				else if (arg is string)
-					result[n].l = new AndroidJavaObject("java.lang.String", value: arg).GetRawObject();
-				else if (arg is bool)
-					result[n].z = (bool)arg;
-				else if (arg is int)
-					result[n].i = (int)arg;
-				else if (arg is long)
-					result[n].j = (long)arg;
-				else if (arg is float)
-					result[n].f = (float)arg;
-				else if (arg is double)
-					result[n].d = (double)arg;
+				AndroidJavaObject arg = args[n] as AndroidJavaObject;
+				if (arg != null)
+					result[n].l = arg.GetRawObject();
 			}
 			return result;
 		}

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Color (plain stand-in of the engine; no rendering).
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Color
@@ -23,30 +21,5 @@ namespace UnityEngine
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 1f, 0f, 1f); } }
-
-		public static bool operator ==(Color lhs, Color rhs)
-		{
-			return lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a;
-		}
-
-		public static bool operator !=(Color lhs, Color rhs)
-		{
-			return !(lhs == rhs);
-		}
-
-		public override bool Equals(object other)
-		{
-			return other is Color c && this == c;
-		}
-
-		public override int GetHashCode()
-		{
-			return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 }

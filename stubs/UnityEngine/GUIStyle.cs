@@ -29,11 +29,6 @@ namespace UnityEngine
 		{
 			get { return top + bottom; }
 		}
-
-		public override string ToString()
-		{
-			return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom);
-		}
 	}
 
 	public class GUIStyleState
@@ -187,11 +182,6 @@ namespace UnityEngine
 				}
 			}
 			return lines;
-		}
-
-		public override string ToString()
-		{
-			return string.Format("GUIStyle '{0}'", name);
 		}
 	}
 }

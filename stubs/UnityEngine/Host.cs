@@ -37,16 +37,10 @@ namespace UnityEngine
 {
 	public static class Host
 	{
-		struct PendingDestroy
-		{
-			public Object obj;
-			public float time;
-		}
-
 		static readonly List<GameObject> s_Scene = new List<GameObject>();
 		static readonly List<GameObject> s_Prefabs = new List<GameObject>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static readonly List<PendingDestroy> s_Pending = new List<PendingDestroy>();
+		static readonly List<Object> s_Pending = new List<Object>();	// to destroy at the end of the frame
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		static int s_Frame;
 		static float s_FixedAccumulator;
@@ -363,33 +357,23 @@ namespace UnityEngine
 
 		// ---- destroy ----
 
-		internal static void ScheduleDestroy(Object obj, float t)
+		internal static void ScheduleDestroy(Object obj)
 		{
 			if (obj == null)
 			{
 				return;
 			}
-			PendingDestroy p;
-			p.obj = obj;
-			p.time = Time.time + t;
-			s_Pending.Add(p);
+			s_Pending.Add(obj);
 		}
 
+		// also what an OnDestroy destroys in turn goes this frame
 		static void ProcessPendingDestroys()
 		{
-			int i = 0;
-			while (i < s_Pending.Count)
+			while (s_Pending.Count > 0)
 			{
-				PendingDestroy p = s_Pending[i];
-				if (p.time <= Time.time + TimeEpsilon)
-				{
-					s_Pending.RemoveAt(i);
-					DestroyNow(p.obj);
-				}
-				else
-				{
-					i++;
-				}
+				Object obj = s_Pending[0];
+				s_Pending.RemoveAt(0);
+				DestroyNow(obj);
 			}
 		}
 

@@ -15,12 +15,10 @@ namespace UnityEngine
 			get { return mousePos; }
 		}
 
-		// the device's tilt, set by the host (zero: the device lies still)
-		public static Vector3 acceleration { get; private set; }
-
-		public static void SetAcceleration(Vector3 value)
+		// the device's tilt: zero, the device lies still
+		public static Vector3 acceleration
 		{
-			acceleration = value;
+			get { return Vector3.zero; }
 		}
 
 		public static bool GetMouseButton(int button)

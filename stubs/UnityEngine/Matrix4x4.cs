@@ -155,37 +155,5 @@ namespace UnityEngine
 				m10 * v.x + m11 * v.y + m12 * v.z + m13,
 				m20 * v.x + m21 * v.y + m22 * v.z + m23);
 		}
-
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			for (int i = 0; i < 16; i++)
-			{
-				if (lhs[i] != rhs[i])
-				{
-					return false;
-				}
-			}
-			return true;
-		}
-
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			return !(lhs == rhs);
-		}
-
-		public override bool Equals(object other)
-		{
-			return other is Matrix4x4 m && this == m;
-		}
-
-		public override int GetHashCode()
-		{
-			int h = 0;
-			for (int i = 0; i < 16; i++)
-			{
-				h = h * 31 + this[i].GetHashCode();
-			}
-			return h;
-		}
 	}
 }

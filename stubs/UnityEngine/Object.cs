@@ -75,20 +75,15 @@ namespace UnityEngine
 			return RuntimeHelpers.GetHashCode(this);
 		}
 
-		// Destroyed at the end of the frame (after t seconds), see Host.Step.
+		// Destroyed at the end of the frame, see Host.Step.
 		public static void Destroy(Object obj)
 		{
-			Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
-		{
-			Host.ScheduleDestroy(obj, t);
+			Host.ScheduleDestroy(obj);
 		}
 
 		public static void DestroyObject(Object obj)
 		{
-			Destroy(obj, 0f);
+			Destroy(obj);
 		}
 
 		public static Object Instantiate(Object original)

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Ray (plain stand-in of the engine; no rendering).
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Ray
@@ -16,10 +14,5 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_Origin; } }
 		public Vector3 direction { get { return m_Direction; } }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
-		}
 	}
 }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Vector3 (plain stand-in of the engine; no rendering).
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Vector3
@@ -85,21 +83,6 @@ namespace UnityEngine
 		public static bool operator !=(Vector3 lhs, Vector3 rhs)
 		{
 			return !(lhs == rhs);
-		}
-
-		public override bool Equals(object other)
-		{
-			return other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
-		}
-
-		public override int GetHashCode()
-		{
-			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 		}
 	}
 }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Vector4 (plain stand-in of the engine; no rendering).
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Vector4
@@ -24,11 +22,6 @@ namespace UnityEngine
 			this.y = y;
 			this.z = z;
 			this.w = w;
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }
