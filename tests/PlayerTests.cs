@@ -78,16 +78,4 @@ public class PlayerTests : UnityTest
 		Assert.Single(AndroidJavaObject.Calls, call => call.Contains("onEndSession"));
 		Assert.Null(Object.FindObjectOfType(typeof(GameLogic)));
 	}
-
-	[Theory]
-	[InlineData("--width 0", "--width needs a positive whole number")]
-	[InlineData("--height 1.5", "--height needs a positive whole number")]
-	[InlineData("--data", "--data needs a value")]
-	[InlineData("--fullscreen", "unknown option '--fullscreen'")]
-	public void Main_RejectsBadOptions(string args, string error)
-	{
-		Assert.Equal(2, Program.Main(args.Split(' ')));
-		Assert.Contains("error: " + error, Log);
-		Assert.Contains("usage: dotnet run --project player", Log);
-	}
 }

@@ -33,11 +33,6 @@ public class GameConstants : MonoBehaviour
 			{
 				instance = (GameConstants)FindObjectOfType(typeof(GameConstants));
 			}
-			if (null == instance)
-			{
-				// none in the scene: the defaults above
-				instance = new GameObject("GameConstants").AddComponent<GameConstants>();
-			}
 			return instance;
 		}
 	}

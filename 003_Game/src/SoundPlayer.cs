@@ -31,11 +31,6 @@ public class SoundPlayer : MonoBehaviour
 			{
 				instance = (SoundPlayer)FindObjectOfType(typeof(SoundPlayer));
 			}
-			if (null == instance)
-			{
-				// no player in the scene: a silent one
-				instance = new GameObject("SoundPlayer").AddComponent<SoundPlayer>();
-			}
 			return instance;
 		}
 	}
