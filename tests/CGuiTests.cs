@@ -22,6 +22,7 @@ public class CGuiTests : UnityTest
 		void ClickAll(IMenu menu, IElement element) { calls.Add("clickall " + element.Name); }
 		void DrawOk(IElement element) { calls.Add("draw " + element.Name); }
 		bool ClickOk(IElement element) { calls.Add("click " + element.Name); return consumeClick; }
+		void ShowB(IMenu menu) { GetComponent<cGUISystem>().ShowMenu("B"); }
 	}
 
 	static cGUIElement El(string name, Type type, string text, SizeMode sizeMode, float w, float h, TextAnchor anchor, params cGUIElement[] children)
@@ -118,7 +119,7 @@ public class CGuiTests : UnityTest
 	[InlineData(Type.Box, SizeMode.ParentWidth, 0.1, 0.1, SizeMode.ParentWidth, 0.1, 0.1, TextAnchor.LowerRight, 500, 250, 40, 40)]
 	[InlineData(Type.Box, SizeMode.ParentHeight, 0.5, 0.25, SizeMode.ParentHeight, 0.1, 0.2, TextAnchor.UpperRight, 420, 90, 100, 50)]
 	[InlineData(Type.Button, SizeMode.Self, 2, 1, SizeMode.Self, 0.5, 0.5, TextAnchor.LowerCenter, 300, 242, 32, 16)]
-	[InlineData(Type.Button, SizeMode.Content, 1, 1, SizeMode.Content, 3, 4, TextAnchor.MiddleLeft, 103, 138, 40, 32)]
+	[InlineData(Type.Button, SizeMode.Content, 1, 1, SizeMode.Content, 3, 4, TextAnchor.MiddleLeft, 103, 142, 32, 24)]
 	[InlineData(Type.Label, SizeMode.Content, 150, 1, SizeMode.Pixel, 0, 0, TextAnchor.LowerLeft, 100, 226, 150, 24)]
 	public void Layout_SizeAndPositionModesAndAnchors(Type type, SizeMode sizeMode, float w, float h, SizeMode positionMode, float px, float py,
 		TextAnchor anchor, float x, float y, float width, float height)
@@ -231,7 +232,7 @@ public class CGuiTests : UnityTest
 	}
 
 	[Fact]
-	public void ShowMenu_ReplacesOrAddsMenus_AndUnknownOrNullShowsNothing()
+	public void ShowMenu_ReplacesOrAddsMenus_AndUnknownOrNullShowsNothing_EvenFromAnUpdateCallback()
 	{
 		cGUISystem.GetLocalizedText = key => key;
 		MenuHost host = Scene(MenuOf("A", El("a", Type.Label, "A", SizeMode.Pixel, 10, 10, TextAnchor.UpperLeft)),
@@ -251,5 +252,11 @@ public class CGuiTests : UnityTest
 		Assert.False(system.ShowMenu(null));
 		Frames(1);
 		Assert.Empty(GUI.Drawn);
+
+		system.menuList[0].cbUpdate = Cb(host, "ShowB");	// A's update switches to B
+		system.menuList[1].cbLayout = Cb(host, "");	// a connection without a method is not wired
+		system.ShowMenu("A");
+		Frames(2);
+		Assert.Equal(new[] { "B" }, GUI.Drawn.ConvertAll(r => r.Text));
 	}
 }

@@ -38,7 +38,7 @@ public class cGUIElement : cGUIObject
     /// <param name="guiElement">Element being looked for</param>
     /// <param name="list">List this element is in</param>
     /// <param name="parent">Parent of this element</param>
-    /// <returns>Element is parented by this element</returns>
+    /// <returns>Element is found below this element</returns>
     internal bool FindParentRelation(cGUIElement guiElement, ref List<cGUIElement> list, ref cGUIObject parent)
     {
         foreach (cGUIElement element in children)
@@ -50,6 +50,8 @@ public class cGUIElement : cGUIObject
                 parent = this;
                 return true;
             }
+            if (element.FindParentRelation(guiElement, ref list, ref parent))
+                return true;
         }
         return false;
     }

@@ -98,12 +98,13 @@ public class cGUIMenu : cGUIObject, cGUI.IMenu
     internal void GenerateUniqueElementName(ref string name)
     {
         int index = 1;
+        string baseName = name;
         while(true)
         {
             cGUIElement found = FindByName(elements, name);
             if (null == found)
                 return;
-            name = string.Format("{0}_{1}", found.name, index);
+            name = string.Format("{0}_{1}", baseName, index);
             ++index;
         }
     }

@@ -162,10 +162,6 @@ public class cGUIObject : ScriptableObject
             {
                 // Includes padding 
                 result = guiStyle.CalcSize(content);
-
-                // Convert include padding
-                result.x += guiStyle.padding.horizontal;
-                result.y += guiStyle.padding.vertical;
             }
             else // Powered Word Wrap
             {

@@ -139,7 +139,7 @@ public class cGUISystem : MonoBehaviour
         
     public void Update()
     {
-        foreach (cGUIMenu menu in activeMenus)
+        foreach (cGUIMenu menu in activeMenus.ToArray())
         {
             menu.OnUpdate();
         }
@@ -157,7 +157,7 @@ public class cGUISystem : MonoBehaviour
     public void RenderGUI()
     {
         GUI.skin = guiSkin;
-        foreach (cGUIMenu activeMenu in activeMenus)
+        foreach (cGUIMenu activeMenu in activeMenus.ToArray())
         {
             activeMenu.OnDraw(DoRenderGUIElement);
         }
@@ -199,7 +199,7 @@ public class cGUISystem : MonoBehaviour
 	
     private System.Delegate AssignCallback<T>(CallbackConnection callback)
     {
-		if (null == callback.component)
+		if (!callback.IsSet())
 			return null;
 		return System.Delegate.CreateDelegate(typeof(T), callback.component, callback.method);
 	}

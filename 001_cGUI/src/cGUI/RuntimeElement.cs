@@ -424,9 +424,9 @@ namespace cGUI
             }
             set
             {
-                // Assigning the current value again sets the flag to false, which drops any
-                // earlier change that has not yet been polled.
-                stateChanged = (state != value);
+                // Assigning the current value again keeps any earlier change that has not yet
+                // been polled.
+                stateChanged |= (state != value);
                 state = value;
             }
         }
