@@ -108,6 +108,7 @@ public class NewsTests : NewsTest
 
 	[Theory]
 	[InlineData("", "", "app.test", null)]
+	[InlineData("png|0|1", "png|0", "app.test", null)]	// banner row without source: the list's own
 	[InlineData("010000", "020000", "app.ponies app.farm", "wrong version")]
 	[InlineData("*banner", "", "app.ponies app.farm", "missing sections")]
 	[InlineData("*date", "*datum", "app.ponies app.farm", "section \"date\" error")]

@@ -486,6 +486,8 @@ public class NewsSystem : MonoBehaviour
 					else if (mode == Mode.google && cells[8][0] != '1')
 						continue;
 				}
+				else if (cells.Length < 6)
+					bannerSource = _source;
 				else if (cells [5][0] == '0')
 					bannerSource = BannerSource.resource;
 				else if (cells [5][0] == '1')
