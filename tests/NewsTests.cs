@@ -104,6 +104,10 @@ public class NewsTests : NewsTest
 		Assert.Equal("banner_space", NewsSystem.entries[0].banner.texture.texture.name);
 		Assert.Equal(BannerSource.saved, NewsSystem.entries[0].banner.texture.source);
 		Assert.Equal(0, NewsSystem.numNewNews);
+
+		NewsSystem.Deactivate();	// a game started and left: back in the main menu the banners load again
+		StartNewsScreen();
+		WaitForNews();
 	}
 
 	[Theory]

@@ -642,10 +642,12 @@ public class NewsSystem : MonoBehaviour
 		NewsGUI.Setup (_buttonTextStd, _buttonTextParental, _parentalPopupText, _parentalPopupButtonText);
 		NewsGUI.SetState (GuiState.start);
 
-		if (updateCounter > instance.refreshInterval)
+		if (instance.refreshInterval > 0f && updateCounter > instance.refreshInterval)
 				Refresh ();
-		else if (NewsGUI.state != GuiState.off)
+		if (NewsGUI.state != GuiState.off && state == State.upToDate) {
+				state = State.loadBanner;
 				instance.StartCoroutine (LoadImages ());
+		}
 	}
 
 	public static void Deactivate ()
