@@ -126,7 +126,11 @@ public class NewsSystem : MonoBehaviour
 		if (!found)
 				systemLangid = standardLocale;
 		
-		mode = Mode.amazon;
+#if UNITY_IPHONE
+		mode = Mode.ios;
+#else
+		mode = Application.isEditor ? editorMode : Mode.amazon;
+#endif
 		parentalMode = (mode == Mode.ios);
 		
 		CreateNews ();
