@@ -55,7 +55,7 @@ public class FlurryHandler : MonoBehaviour {
 		string apiKey = string.Empty;
 			
 #if UNITY_IPHONE
-		apiKey = apiKeyAndroidFree;
+		apiKey = apiKeyFree;
 #endif
 
 #if UNITY_ANDROID
