@@ -94,6 +94,8 @@ public class NewsGUI : MonoBehaviour
 	// Called repeatedly while the a finger is dragging
 	public void OnDragMove(int _fingerIndex, Vector2 _fingerPos, Vector2 _delta)
 	{
+		if (_fingerIndex != fingerIndexNews || state != GuiState.news)
+			return;
 		delta = delta * 0.5f - _delta.y / GuiScaling.factor * 0.5f;
 		damping = 1;
 	}
@@ -287,6 +289,8 @@ public class NewsGUI : MonoBehaviour
         } else if (state == GuiState.popup) {
 			FlurryHandler.LogEvent("ParentalPopup");
             parentalPopup.enabled = true;
+        } else if (state == GuiState.off) {
+			instance.alpha = 0;	// disabled below, FixedUpdate can't fade it out
         }
         instance.enabled = state != GuiState.off;
 		if (NewsSystem.callbackLock != null) {
