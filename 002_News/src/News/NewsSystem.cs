@@ -280,7 +280,7 @@ public class NewsSystem : MonoBehaviour
 			if (entry.texture != null)
 					continue;
 			
-			if (entry.source != BannerSource.saved) {
+			if (entry.source == BannerSource.resource) {
 				FileInfo fileinfo = new FileInfo (GetPath (entry.picName));
 				if (fileinfo.Exists)
 						fileinfo.Delete ();
@@ -448,7 +448,7 @@ public class NewsSystem : MonoBehaviour
 						}
 					int priority = Convert.ToInt32(cells[3]);
 					if (priority > 0) {
-						NewsEntry newEntry = new NewsEntry("en", cells[1], cells[2], priority);
+						NewsEntry newEntry = new NewsEntry(cells[0], cells[1], cells[2], priority);
 						if (_source == BannerSource.saved)
 							newEntry.isNew = cells[4][0] == '0';
 						newEntryList.Add(newEntry);
@@ -520,6 +520,7 @@ public class NewsSystem : MonoBehaviour
 						if (newEntry.appid.CompareTo (oldEntry.appid) == 0) {
 								found = true;
 								oldEntry.used = true;
+								oldEntry.priority = newEntry.priority;
 								if (newEntry.langid.CompareTo (oldEntry.langid) != 0 || newEntry.link.CompareTo (oldEntry.link) != 0) {
 										oldEntry.UpdateEntry (newEntry.langid, newEntry.link, newEntry.priority);
 										break;
