@@ -121,6 +121,9 @@ public class DolphinTests : FastForwardTest
 		Assert.False(Bars(0).Enabled);
 		Assert.False(Bars(824).Enabled);
 
+		session.Tap(LeftX, 337);	// just above the left one (it shows from y 338 to 431)
+		session.Wait(1f);
+		Assert.DoesNotContain("Sound: snd_whistle", Log);
 		Select(LeftX);
 		Assert.Contains("Sound: snd_whistle", Log);
 		Assert.Equal(DolfinControl.State.IdleNear, Control(0).CurrentState);

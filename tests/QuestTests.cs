@@ -48,6 +48,8 @@ public class QuestTests : ChainTest
 		Assert.Equal("whistle bucket", Slots());
 		Assert.Equal(true, Button(""));
 		Assert.NotNull(Drawn("Texture", "icon_fish"));
+		session.Tap(472, 56);	// at the top, above the bucket: nothing is picked up
+		Assert.DoesNotContain("Sound: snd_pickup_item", Log);
 
 		session.Drag(392, 712, 512, 384);	// the whistle is not wanted
 		session.Wait(0.5f);

@@ -594,6 +594,7 @@ public class DolfinInteraction : GameBehaviour
 	}
 	private bool PickDolfin(Vector2 pos)
 	{
+		pos.y = Screen.height - pos.y;
 		int picked = GetPickedDolfin(pos);
 		if(-1 != picked)
 		{

@@ -375,7 +375,7 @@ public class InteractionControl : MonoBehaviour {
 				{
 					if(!gb.enabled) continue;
 
-					gb.OnTouchEvent(fingerPos, true);
+					gb.OnTouchEvent(cursorPosition, true);
 				}
 			}
 		}
