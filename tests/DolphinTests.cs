@@ -239,6 +239,39 @@ public class DolphinTests : FastForwardTest
 	}
 
 	[Fact]
+	public void MedicineHeldBesideTheFish_HasItsOwnUsesOnceTheFishIsUsedUp()
+	{
+		PlayTo("Q1", 2);
+		level.Npc.GetComponent<QuestActor>().GiveItemToPlayer(Item("medicine"));
+		session.Tap(PoolX, PoolY);
+		session.Wait(1.5f);
+		Select(LeftX);
+		FeedFrom(472);
+		FeedFrom(472);
+		Assert.True(Holds("bucket"));
+		session.Tap(964, 608);	// Next, then Leave
+		session.Wait(1f);
+		Assert.NotNull(Drawn("Label", "2x"));
+		session.Tap(964, 712);
+		session.Wait(1.5f);
+		Assert.True(Holds("medicine"));	// unused, it stays
+	}
+
+	[Fact]
+	public void AnIdleOfSeveralClips_GoesOnAfterTheTownWasHiddenAndShown()
+	{
+		AnimationClip second = new AnimationClip { name = "dolphin_idlewater2", length = 1f };
+		level.Dolphins[0].GetComponent<Animation>().AddClip(second, second.name);
+		Control(0).states[0].anims.Add(second);	// IdleWater
+		Island town = level.Town.GetComponent<Island>();
+		town.SetActive(false, level.Boat);	// as while the boat is out
+		session.Wait(0.5f);
+		town.SetActive(true, null);
+		session.Wait(5f);
+		Assert.True(level.Dolphins[0].GetComponent<Animation>().isPlaying);
+	}
+
+	[Fact]
 	public void WithoutTheWhistleNoDolphinComes_AndAHungryDolphinFailsEveryTrick()
 	{
 		PlayTo("Q3", 0);

@@ -101,8 +101,8 @@ public class DolfinControl : MonoBehaviour
 			
 			nextState = State.IdleWater;
 			nextStatePosition = transform.position;
-			OnFinishTransition(0.5f);
 			activeState = null;
+			OnFinishTransition(0.5f);
 		}
 	}
 	

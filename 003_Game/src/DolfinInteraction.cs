@@ -364,7 +364,11 @@ public class DolfinInteraction : GameBehaviour
 		}
 
 		if(InteractionState.NONE == interactionState)
+		{
 			CheckFoodItem();
+			if(null != foodItemInstance && 0 == numUsesLeft)
+				numUsesLeft = NumUsesForFish;
+		}
 
 		if(InteractionState.NONE == interactionState && false == defaultInteraction.enabled)
 			defaultInteraction.enabled = true;
