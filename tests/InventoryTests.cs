@@ -46,4 +46,17 @@ public class InventoryTests : ChainTest
 		Assert.Equal(Text("Mission.Q2Fisher_State3"), DialogText());
 		Assert.Equal(new[] { "whistle", "bucket", "medicine" }, InventoryComponent.GetPlayerInventory().GetItemData().Select(i => i.name));
 	}
+
+	// where no quest actor listens, items combine all the same
+	[Fact]
+	public void ItemsCombineInAnAreaWithoutQuestActor()
+	{
+		DemoLevel game = ContinueAt("Q1:4 Q2:0", "whistle bucket hook line", "Fisher", "Home", "Pool");
+		Object.Destroy(game.Pool.GetComponent<QuestActor>());
+		session.Tap(715, 426);
+		session.Wait(1.5f);
+		session.Drag(552, 712, 632, 712);
+		session.Wait(1f);
+		Assert.Equal("whistle bucket rod", Slots());
+	}
 }

@@ -69,7 +69,8 @@ public class GameBehaviour : MonoBehaviour
 	{
 		ValidateQuestActor();
 
-		questActor.OnQuestEvent(type, reference, target);
+		if (null != questActor)
+			questActor.OnQuestEvent(type, reference, target);
 	}
 
 	private QuestActor questActor;
