@@ -109,6 +109,32 @@ public class QuestTests : ChainTest
 		Assert.Equal("whistle fish hook line", Slots());
 	}
 
+	// An item denied while the fisher waits for Next disables Next until he is tapped again; left and continued
+	// (his state's text set once more) he shows his mission text again.
+	[Fact]
+	public void ADeniedItemsAnswerGivesWayToTheMissionText_AlsoAfterLeavingAndContinuing()
+	{
+		NewGame();
+		session.Tap(279, 390);
+		session.Wait(1.5f);
+		session.Drag(392, 712, 512, 384);
+		session.Wait(0.5f);
+		Assert.Equal(false, Button("Next"));
+		session.Tap(964, 712);	// Leave, Options, Quit game, Yes
+		session.Wait(1.5f);
+		session.Tap(936, 32);
+		session.Wait(0.2f);
+		session.Tap(512, 384);
+		session.Wait(0.2f);
+		session.Tap(480, 400);
+		session.Wait(1f);
+		Continue();
+		session.Tap(279, 390);
+		session.Wait(1.5f);
+		Assert.Equal(Text("Mission.Q1Fisher_State1"), DialogText());
+		Assert.Equal(true, Button("Next"));
+	}
+
 	// Ending Q3 begins Q4 (PREQUEST), whose first state's orders run at once: the boat unlocked, map, fuel and
 	// medicine given by the fisher, the dolphins allowed to the ocean, the ocean quest open; the location reached
 	// ends that state, and the next one's orders lock the boat again (it can't be focused) and take the map.

@@ -123,12 +123,11 @@ public class Dialog : GameBehaviour
 
 	public void SetLocaID(string locaId)
 	{
-		restorePrevious = false;
-		restoreFollowUpDialog = false;
-
 		if (this.locaId == locaId)
 			return;
 
+		restorePrevious = false;
+		restoreFollowUpDialog = false;
 		this.locaId = locaId;
 		hasFollowUpDialog = false;
 		if (itemDonator != null)
