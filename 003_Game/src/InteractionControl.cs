@@ -469,7 +469,10 @@ public class InteractionControl : MonoBehaviour {
 		isDragging = false;
 		
 		if (cameraControl.IsBusy || Freeze)
+		{
+			touched = false;
 			return;
+		}
 		
 		cursorPosition = fingerPos;
 		cursorPosition.y = (Screen.height-cursorPosition.y);
