@@ -135,7 +135,7 @@ public class QuestInstance
 		if(eventObj is ItemComponent && testObj is ItemComponent)
 			return ItemComponent.CompareItems(eventObj as ItemComponent, testObj as ItemComponent);
 		else
-			return eventObj.name.Equals(testObj.name);
+			return null != testObj && eventObj.name.Equals(testObj.name);
 	}
 	
 	public bool CanAdvanceState()

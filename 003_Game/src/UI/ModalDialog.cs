@@ -131,9 +131,9 @@ namespace UI
                 Result r = (Result)i;
                 if (GUI.Button(rect, LocaMgr.GetLocaText(r.ToString())))
                 {
+                    instance = null;
                     if (callback != null)
                         callback(r, userData);
-                    instance = null;
                     break;
                 }
                 rect.x += rect.width + ButtonOffset;
