@@ -348,7 +348,7 @@ public class OceanBoat : MonoBehaviour
         BoatModel.transform.localEulerAngles = new Vector3(pitch, heading, roll);
 
         float upOffset = BoatSpeedOffset * fRelSpeed;
-        BoatModel.transform.localPosition = new Vector3(0, 0, upOffset);
+        BoatModel.transform.localPosition = new Vector3(0, upOffset, 0);
 
         // Camera tilt
         float tilt = CameraTilt * fRelTurn;

@@ -158,8 +158,8 @@ public class OceanMesh : MonoBehaviour {
 			}
 
 			if(j < Height - 1) {
-				triangles[l++] = i + incJ;
-				triangles[l++] = i + incJ;
+				triangles[l++] = i - 1 + incJ;
+				triangles[l++] = i - 1 + incJ;
 			
 				triangles[l++] = i;
 				triangles[l++] = i;
