@@ -169,12 +169,13 @@ public class GameLogic : MonoBehaviour
 			go.transform.parent = transform;
 			musicObject = go.AddComponent<AudioSource>();
 			musicObject.loop = true;
-			// The source starts silent and stopped; StartMenuMusic then fades the menu clip in
-			// over one second.
+			// The source starts silent and stopped; unless the game was launched without the menu,
+			// StartMenuMusic then fades the menu clip in over one second.
 			musicObject.volume = 0.0f;
 			musicObject.Stop();
 		}
-		StartCoroutine(StartMenuMusic(menuMusic, 1.0f));
+		if(!skipMainMenu)
+			StartCoroutine(StartMenuMusic(menuMusic, 1.0f));
 	}
 	
 	void EnableAtmoSounds(bool enable)
@@ -465,10 +466,8 @@ public class GameLogic : MonoBehaviour
 		{
 			StopGame(); 
 		}
-		// The state is set directly rather than through SwitchState; FinishDay then fades into the
-		// main menu.
-		state = State.MAIN_MENU;
-		FinishDay();
+		// SwitchState turns the atmosphere sounds off and fades into the main menu.
+		SwitchState(State.MAIN_MENU);
 		StartCoroutine(StartMenuMusic(menuMusic, 1.0f));
 	}
 	
