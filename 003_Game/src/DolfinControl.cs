@@ -162,7 +162,10 @@ public class DolfinControl : MonoBehaviour
 	private IEnumerator ChangeDelayed(State newState, bool ignoreTransition, float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		ChangeStateIgnoreCurrent(newState, ignoreTransition);
+		if (!IsBusy())
+		{
+			ChangeStateIgnoreCurrent(newState, ignoreTransition);
+		}
 	}
 
 	public bool ChangeStateIgnoreCurrent(State newState, bool ignoreTransition)

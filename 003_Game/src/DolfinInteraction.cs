@@ -333,6 +333,7 @@ public class DolfinInteraction : GameBehaviour
 		if(InteractionState.INVALID == interactionState)
 		{
 			OnSelectDolfin(-1);
+			interactionState = InteractionState.INVALID;	// deselecting the dolfin set NONE
 			if(null != strokeParticles && strokeParticles.isPlaying)
 				strokeParticles.Stop();
 			return;

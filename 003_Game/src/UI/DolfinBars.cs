@@ -74,9 +74,9 @@ public class DolfinBars
 
 				GUI.DrawTextureWithTexCoords(dotrect, Dot, dotuvrect);
 			}
-
-			GUI.color = canvasColor;
 		}
+
+		GUI.color = canvasColor;
 		return Background.height;
 	}
 }
