@@ -163,7 +163,8 @@ public class Interaction : GameBehaviour
 	{
 		// left button down
 		selectionPos = pos;
-		playerInventory.HandleDragEvent(selectionPos);
+		if (playerInventory != null)
+			playerInventory.HandleDragEvent(selectionPos);
 		return false;
 	}
 
