@@ -27,10 +27,10 @@ public class LocaTests : UnityTest
 	}
 
 	[Fact]
-	public void LocaManager_ReadsGroupsOfALanguageTable()
+	public void LocaManager_ReadsGroupsOfALanguageTable_PassingOverComments()
 	{
 		ILocaManager loca = ILocaManager.Instance();
-		Assert.True(loca.LoadFromText(Encoding.UTF8.GetBytes("<language id=\"xx\"><characterset>abc</characterset><G><a>A</a><b>B</b></G></language>")));
+		Assert.True(loca.LoadFromText(Encoding.UTF8.GetBytes("<language id=\"xx\"><!-- 1 --><!-- 2 --><characterset>abc</characterset><G><!-- 3 --><a>A</a><!-- 4 --><b>B</b></G></language>")));
 		Assert.Equal("A", loca["G.a"]);
 		Assert.Null(loca["G.c"]);
 		Assert.Null(loca["H.a"]);

@@ -19,6 +19,8 @@ namespace GarvoMex
             entries.Clear();
             foreach (XmlNode entry in xmlNode)
             {
+                if (entry.NodeType != XmlNodeType.Element)
+                    continue;
                 entries.Add(entry.Name, entry.InnerText);
             }
         }
@@ -82,6 +84,8 @@ namespace GarvoMex
 
             foreach (XmlNode node in lanNode.ChildNodes)
             {
+                if (node.NodeType != XmlNodeType.Element)
+                    continue;
                 if (node.Name.CompareTo("characterset") == 0)
                 {
                     usedCharacters = node.InnerText;
@@ -123,8 +127,8 @@ namespace GarvoMex
 
         private string  GetLocaString(string key)
         {
-            // Split the string;
-            string[] splitStrings = key.Split(KeySplitter);
+            // Split the string at the first dot;
+            string[] splitStrings = key.Split(KeySplitter, 2);
 
             if ((splitStrings != null) && (splitStrings.Length >= 2))
             {
