@@ -85,7 +85,7 @@ public partial class DemoLevel
 		Area(Npc, "Location.Fisher", new Vector3(0f, 1.5f, 0f), new Vector3(5f, 4f, 5f));
 		QuestActor actor = Npc.AddComponent<QuestActor>();
 		actor.LocaPrefix = "Fisher";
-		actor.RandomTextCount = 3;
+		actor.RandomTextCount = 2;
 		Npc.AddComponent<Dialog>();
 		Npc.AddComponent<Interaction>();
 		ItemDonator donator = Npc.AddComponent<ItemDonator>();

@@ -332,7 +332,15 @@ public class PlayerInventory : MonoBehaviour
 			prefab = ItemManager.Instance.CreateIngameItem(newItem);
 		}
 		
-		if (!DropItemInSlot(prefab, itemIdx - firstSlot))
+		// DropItemInSlot counts slots from the visible window and reads -1 as "find a slot",
+		// so an item one slot before the window is put back in its own slot here
+		int slot = itemIdx - firstSlot;
+		if (-1 == slot)
+		{
+			inventoryCmp.Set(itemIdx, prefab);
+			CheckInventoryBounds();
+		}
+		else if (!DropItemInSlot(prefab, slot))
 		{
 			Destroy(prefab.gameObject);
 			return null;

@@ -102,7 +102,7 @@ public class QuestActor : MonoBehaviour
 	}
 	private string GetRandomTextID()
 	{
-		return string.Format("Dialog.{0}_RAND{1}", LocaPrefix, Random.Range(1,RandomTextCount));
+		return string.Format("Dialog.{0}_RAND{1}", LocaPrefix, Random.Range(1,RandomTextCount+1));
 	}
 
 	// item donation

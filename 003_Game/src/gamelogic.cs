@@ -415,8 +415,9 @@ public class GameLogic : MonoBehaviour
 					outroUI.Deinit();
 					selectedSaveSlot = -1;
 					state = State.MAIN_MENU;
-					guiSystem.ShowMenu("MainMenu");
+					guiSystem.ShowMenu("MainMenu", true, out menu);
 					SetCamera(menuCamera);
+					OnMainMenuUpdate(menu);
 					StartCoroutine(StartMenuMusic(menuMusic, 1.0f));
 				}
 				else if(!outroUI.IsActive)
