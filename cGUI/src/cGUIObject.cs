@@ -134,9 +134,9 @@ public class cGUIObject : ScriptableObject
             // Content Size Mode
             case cGUI.SizeMode.Content:
                 {
-                    Vector2 element = GetContentSize(guiStyle, content);
-                    screenRect.width = Mathf.RoundToInt(size.x * element.x);
-                    screenRect.height = Mathf.RoundToInt(size.y * element.y);
+                    Vector2 contentSize = GetContentSize(guiStyle, content);
+                    screenRect.width = Mathf.RoundToInt(size.x * contentSize.x);
+                    screenRect.height = Mathf.RoundToInt(size.y * contentSize.y);
                 } break;
             //Pixel and default mode
             default:

@@ -215,15 +215,15 @@ public class cGUISystem : MonoBehaviour
         {
             if (setElement.menu == menu.item)
             {
-				System.Delegate typeDraw = AssignCallback<cGUI.Draw>(setElement.cbDraw);
-                if (null != typeDraw)
+				System.Delegate drawCallback = AssignCallback<cGUI.Draw>(setElement.cbDraw);
+                if (null != drawCallback)
                 {
-                    menu.item.AssignCallback(setElement.element, (cGUI.Draw)typeDraw);
+                    menu.item.AssignCallback(setElement.element, (cGUI.Draw)drawCallback);
                 }
-				System.Delegate typeClick = AssignCallback<cGUI.Click>(setElement.cbClick);
-                if (null != typeClick)
+				System.Delegate clickCallback = AssignCallback<cGUI.Click>(setElement.cbClick);
+                if (null != clickCallback)
                 {
-                    menu.item.AssignCallback(setElement.element, (cGUI.Click)typeClick);
+                    menu.item.AssignCallback(setElement.element, (cGUI.Click)clickCallback);
                 }
             }
         }
