@@ -23,7 +23,7 @@ public class FlurryHandler : MonoBehaviour {
 	string tmpKeys;
 	string tmpObjects;
 
-	Dictionary<string, int> dict = new Dictionary<string, int>();
+	Dictionary<string, int> sessionEvents = new Dictionary<string, int>();
 
 	AndroidJavaClass cls_FlurryAgent;
 
@@ -91,7 +91,7 @@ public class FlurryHandler : MonoBehaviour {
 		}
 
 		Dictionary<string, string> dictToFlurry = new Dictionary<string, string>();
-		foreach (KeyValuePair<string, int> kvp in dict) {
+		foreach (KeyValuePair<string, int> kvp in sessionEvents) {
 			dictToFlurry.Add(kvp.Key, kvp.Value.ToString());	
 		}
 		LogEvent ("Close", dictToFlurry);
@@ -108,10 +108,10 @@ public class FlurryHandler : MonoBehaviour {
 
 	public static void AddSessionEvent(string _name, int _num, bool _overwriteNum) {
 		int val = 0;
-		if (instance.dict.TryGetValue(_name,out val)) {
-			instance.dict.Remove(_name);
+		if (instance.sessionEvents.TryGetValue(_name,out val)) {
+			instance.sessionEvents.Remove(_name);
 		}
-		instance.dict.Add(_name, _overwriteNum ? _num : val+_num);
+		instance.sessionEvents.Add(_name, _overwriteNum ? _num : val+_num);
 	}
 		
 	#endregion

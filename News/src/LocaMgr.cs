@@ -18,15 +18,15 @@ public class LocaMgr : MonoBehaviour
     {
         string locale = SystemLocaleWrapper.GetPreferredLocale();
 
-        bool success = LocaLocaFile(locale);
+        bool success = LoadLocaFile(locale);
         if (!success)
         {
             Debug.LogWarning("loca not supported: " + locale + " (using en)");
-            LocaLocaFile("en");
+            LoadLocaFile("en");
         }
     }
 
-    static bool LocaLocaFile(string locale)
+    static bool LoadLocaFile(string locale)
     {
         // For example, locale de gives the path loca/loca_de, which Resources.Load resolves
         // without a file extension.

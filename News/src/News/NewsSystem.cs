@@ -390,31 +390,31 @@ public class NewsSystem : MonoBehaviour
 		}
 		dateNews = date;
 		
-		string[] plaforms = sections [3].Split (new char[] { '[' });
-		string[] platfrom = null;
-		foreach (string pf in plaforms) {
-			platfrom = pf.Split (new char[] { ']' });
-			if (platfrom.Length < 2)
+		string[] platforms = sections [3].Split (new char[] { '[' });
+		string[] platform = null;
+		foreach (string pf in platforms) {
+			platform = pf.Split (new char[] { ']' });
+			if (platform.Length < 2)
 				continue;
 			
-			if (mode == Mode.ios && platfrom[0].CompareTo("ios") == 0)
+			if (mode == Mode.ios && platform[0].CompareTo("ios") == 0)
 				break;
-			if (mode == Mode.amazon && platfrom[0].CompareTo("amazon") == 0)
+			if (mode == Mode.amazon && platform[0].CompareTo("amazon") == 0)
 				break;
-			if (mode == Mode.google && platfrom[0].CompareTo("google") == 0)
+			if (mode == Mode.google && platform[0].CompareTo("google") == 0)
 				break;
-			if (mode == Mode.samsung && platfrom[0].CompareTo("samsung") == 0)
+			if (mode == Mode.samsung && platform[0].CompareTo("samsung") == 0)
 				break;
 			
-			platfrom = null;
+			platform = null;
 		}
 		
-		if (platfrom == null || platfrom.Length < 2) {
+		if (platform == null || platform.Length < 2) {
 			Debug.LogError ("NewsSystem: platform not in news list");
 			return false;
 		}
 		
-		rows = platfrom [1].Split (new char[] { '\n' });
+		rows = platform [1].Split (new char[] { '\n' });
 		List<NewsEntry> newEntryList = new List<NewsEntry> ();
 		
 		foreach (string row in rows) {

@@ -34,8 +34,7 @@ namespace Plugins
 		
         public static System.Delegate CreateDelegate<T> (System.Object target, string method)
         {
-            System.Delegate del = System.Delegate.CreateDelegate (typeof (T), target, method);
-            return del;
+            return System.Delegate.CreateDelegate (typeof (T), target, method);
         }
 		
         public static int FindDelegates (Type delegateType, System.Object target, List<MethodInfo> methods)
@@ -63,8 +62,7 @@ namespace Plugins
 		
         public static System.Delegate CreateDelegate (Type delegateType, System.Object target, string method)
         {
-            System.Delegate del = System.Delegate.CreateDelegate (delegateType, target, method);
-            return del;
+            return System.Delegate.CreateDelegate (delegateType, target, method);
         }
     }
 }
