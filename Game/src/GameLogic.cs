@@ -182,11 +182,11 @@ public class GameLogic : MonoBehaviour
 	{
 		// Toggles the atmosphere sound folder on the scene's CameraTargetControl; nothing happens
 		// if either one is missing.
-		CameraTargetControl camFolder = (CameraTargetControl)FindObjectOfType (typeof(CameraTargetControl));
+		CameraTargetControl cameraControl = (CameraTargetControl)FindObjectOfType (typeof(CameraTargetControl));
 				
-		if (camFolder != null)
-		if(camFolder.atmoSoundsFolder != null) //hack..sollte in game logik verwendet werden
-			camFolder.atmoSoundsFolder.gameObject.SetActive (enable);
+		if (cameraControl != null)
+		if(cameraControl.atmoSoundsFolder != null) //hack..sollte in game logik verwendet werden
+			cameraControl.atmoSoundsFolder.gameObject.SetActive (enable);
 	}
 		
 	void OnApplicationQuit()
@@ -239,7 +239,7 @@ public class GameLogic : MonoBehaviour
 		questManager = new Quest.QuestManager( QuestList );
 		// Quest starts are logged to analytics, and every quest update autosaves the continue
 		// slot.
-		questManager.OnQuesStart += OnQuestStart;
+		questManager.OnQuestStart += OnQuestStart;
 		questManager.OnQuestUpdate += OnQuestUpdate;
 		interactionControl = GetComponent<InteractionControl>();
 		interactionControl.Init( guiSystem, gameData, questManager );
@@ -514,7 +514,7 @@ public class GameLogic : MonoBehaviour
 		gameData = null;
 		if(null != questManager)
 		{
-			questManager.OnQuesStart -= OnQuestStart;
+			questManager.OnQuestStart -= OnQuestStart;
 			questManager = null;
 		}
 		if(null != interactionControl) 

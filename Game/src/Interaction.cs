@@ -173,7 +173,7 @@ public class Interaction : GameBehaviour
 	protected virtual bool DropItem(ItemComponent item, Vector2 screenPos)
 	{
 		// not expect any item
-		int awaitIndex = IsItemExpected(item);
+		int awaitIndex = FindExpectedItem(item);
 		if (awaitIndex == -1)
 		{
 			if (QuestActor != null)
@@ -269,7 +269,7 @@ public class Interaction : GameBehaviour
 			expectedItems.Add(item);
 	}
 
-	private int IsItemExpected(ItemComponent item)
+	private int FindExpectedItem(ItemComponent item)
 	{
 		if (expectedItems != null)
 		{

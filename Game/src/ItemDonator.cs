@@ -15,7 +15,7 @@ public class ItemDonator : GameBehaviour
 	public bool respawnOnNextDay = false;
 
 	private cGUI.IElement btnDonate;
-	private ItemCombination itemCombo;
+	private ItemCombination itemCombination;
 	private InventoryComponent playerInventory;
 	private bool itemTaken;
 	private bool buttonActive;
@@ -37,7 +37,7 @@ public class ItemDonator : GameBehaviour
 	{
 		itemTaken = false;
 		isLocked = true;
-		itemCombo = (ItemCombination)FindObjectOfType(typeof(ItemCombination));
+		itemCombination = (ItemCombination)FindObjectOfType(typeof(ItemCombination));
     }
 
 	private void ChangeLock(bool locked)
@@ -210,7 +210,7 @@ public class ItemDonator : GameBehaviour
 		// Check if the inventory is already involved in an item combination
 		// This prevents item duplication in the inventory (and by quest manager events)
 		// which can occur due to ability to drop items from fast clicking
-		if (itemCombo != null && itemCombo.IsInvolved(item.giveItem, playerInventory))
+		if (itemCombination != null && itemCombination.IsInvolved(item.giveItem, playerInventory))
 			return false;
 		return true;
 	}

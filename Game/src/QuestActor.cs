@@ -67,8 +67,7 @@ public class QuestActor : MonoBehaviour
 		// random dialog
 		if (dialog != null)
 		{
-			string locaID = GetRandomTextID();
-			dialog.SetLocaID(locaID);
+			dialog.SetLocaID(GetRandomTextID());
 		}
 	}
 

@@ -66,7 +66,7 @@ public class QuestInstance
 	
 	public bool OnQuestEvent(QuestEvent.Type type, Object reference, Object target)
 	{
-		bool	soFarSoGood = false;
+		bool	anyCompleted = false;
 		QuestState state = questTemplate.GetState(currentState);
 		
 		for (int i = 0; i < state.complete.Count; i++)
@@ -79,11 +79,11 @@ public class QuestInstance
 			if(Matches(qe, type, reference, target))
 			{
 				completed[i] = true;
-				soFarSoGood = true;
+				anyCompleted = true;
 			}
 		}
 		
-		return soFarSoGood;
+		return anyCompleted;
 	}
 	
 	private	bool	Matches( QuestEvent qe, QuestEvent.Type type, Object reference, Object target )

@@ -21,7 +21,7 @@ namespace Quest
 		public delegate void QuestStart(string name);
 		public delegate void QuestUpdate();
 
-		public event QuestStart OnQuesStart;
+		public event QuestStart OnQuestStart;
 		public event QuestUpdate OnQuestUpdate;
 
 		private readonly QuestList questList;
@@ -125,9 +125,9 @@ namespace Quest
 				dailyQuests.Add(quest);
 			}
 
-			if (OnQuesStart != null)
+			if (OnQuestStart != null)
 			{
-				OnQuesStart(template.name);
+				OnQuestStart(template.name);
 			}
 
 			EnterState(quest);
@@ -562,8 +562,7 @@ namespace Quest
 		// the boat has checked before leaving
 		private void ReachOceanLocation(Object location)
 		{
-			QuestInstance[] active = quests.ToArray();
-			foreach (QuestInstance quest in active)
+			foreach (QuestInstance quest in quests.ToArray())
 			{
 				if (quest.IsDone)
 					continue;
