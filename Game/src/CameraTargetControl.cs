@@ -185,8 +185,8 @@ public class CameraTargetControl : MonoBehaviour
 		// calculate new position
 		float deg = CalculatePitch(-1.0f);
 		float rad = Mathf.Deg2Rad * deg;
-		float cos = dist / Mathf.Tan(rad);
-		Vector3 delta = Vector3.forward * cos;
+		float groundDistance = dist / Mathf.Tan(rad);
+		Vector3 delta = Vector3.forward * groundDistance;
 		
 		Quaternion q = Quaternion.Euler(0.0f, cameraHeading, 0.0f);
 		delta = q * delta;

@@ -323,7 +323,7 @@ public class DolfinInteraction : GameBehaviour
 	{
 		for(int i = 0; i < dolfin.Length; i++)
 		{
-			dolfin[i].stats.SetValue(DolfinStats.Attribute.Saturation, 10);
+			dolfin[i].stats.SetValue(DolfinStats.Attribute.Saturation, DolfinStats.MAX_ATTRIBUTE_VALUE);
 			dolfin[i].stats.DisableValueAnimations();
 		}
 	}
@@ -748,11 +748,11 @@ public class DolfinInteraction : GameBehaviour
 		int minSelectableTrickIndex = (succesfulTricks[selectedDolfin] / TriesPerTrick);
 		if(selectedTrick >= minSelectableTrickIndex)
 		{
-			int anotherMinSelectableTrickIndex = (succesfulTricks[selectedDolfin]+1) / TriesPerTrick;
-			if(dolfinTricks.IsTrickIndexValid(anotherMinSelectableTrickIndex))
+			int nextMinSelectableTrickIndex = (succesfulTricks[selectedDolfin]+1) / TriesPerTrick;
+			if(dolfinTricks.IsTrickIndexValid(nextMinSelectableTrickIndex))
 			{
 				succesfulTricks[selectedDolfin]++;
-				if(anotherMinSelectableTrickIndex > minSelectableTrickIndex)
+				if(nextMinSelectableTrickIndex > minSelectableTrickIndex)
 				{
 					AnimationClip anim = dolfinTricks.GetTrickAnim(minSelectableTrickIndex);
 					if(true == KnowsTrick(anim))
@@ -763,7 +763,7 @@ public class DolfinInteraction : GameBehaviour
 			}
 			else
 			{
-				if(anotherMinSelectableTrickIndex == dolfinTricks.trickList.Count)
+				if(nextMinSelectableTrickIndex == dolfinTricks.trickList.Count)
 				{
 					succesfulTricks[selectedDolfin]++;
 				}

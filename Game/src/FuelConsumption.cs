@@ -65,15 +65,15 @@ public class FuelConsumption : MonoBehaviour {
         // a full tank gives 30.
         float angle = From + f*(To-From);
 
-        Rect i = new Rect(0, 0, indicator.width, indicator.height);
+        Rect indicatorRect = new Rect(0, 0, indicator.width, indicator.height);
         Vector2 pivot = bg.center;
         pivot += indicatorOffset;
 
-        i.x = pivot.x - 0.5f*i.width;
-        i.y = pivot.y - 0.5f*i.height + indicatorDirOffset;
+        indicatorRect.x = pivot.x - 0.5f*indicatorRect.width;
+        indicatorRect.y = pivot.y - 0.5f*indicatorRect.height + indicatorDirOffset;
 
         GUIUtility.RotateAroundPivot(angle, pivot);
-        GUI.DrawTexture(i,indicator);
+        GUI.DrawTexture(indicatorRect,indicator);
 
         GUI.matrix = save;
     }

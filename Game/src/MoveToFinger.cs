@@ -20,15 +20,15 @@ public class MoveToFinger : MonoBehaviour {
     }
 
     private Vector3 GetWorldPos(Vector2 screenPos) {
-        Camera Camera = Camera.main;
+        Camera mainCamera = Camera.main;
 
         // The depth passed in is the object's current distance along z from the main camera, so
         // for a camera looking along z the object keeps its depth and moves only in the view
         // plane.
-        return Camera.ScreenToWorldPoint(
+        return mainCamera.ScreenToWorldPoint(
             new Vector3(
                 screenPos.x,
                 screenPos.y,
-                Mathf.Abs(transform.position.z - Camera.transform.position.z)));
+                Mathf.Abs(transform.position.z - mainCamera.transform.position.z)));
     }
 }

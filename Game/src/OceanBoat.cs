@@ -62,7 +62,7 @@ public class OceanBoat : MonoBehaviour
     /// Reciprocal of the interval at its start, so nextWaveSplash times this runs from 1 down to 0
     /// over the interval.
     /// </summary>
-    float nextWaveSplashDuration;
+    float rcpWaveSplashInterval;
     float maxFwdSpeed = 0;
     float maxAcceleration = 0;
     Camera oceanCamera;
@@ -232,10 +232,10 @@ public class OceanBoat : MonoBehaviour
 
         fRelSpeed = fSpeed / MaxFwdSpeed;
 
-        // A gear change or an unscheduled splash reschedules; while stopped, GetNextWaveSplash
+        // A gear change or an unscheduled splash reschedules; while stopped, ScheduleNextWaveSplash
         // leaves it unscheduled, so this retries every frame until the boat moves.
         if (bGearChanged || nextWaveSplash < 0)
-            GetNextWaveSplash();
+            ScheduleNextWaveSplash();
     }
 
     /// <summary>
@@ -304,7 +304,7 @@ public class OceanBoat : MonoBehaviour
         // Play wave sound 
         AudioSource.PlayClipAtPoint(GetWaveSplash(), transform.position);
 
-        GetNextWaveSplash();
+        ScheduleNextWaveSplash();
     }
 
     AudioClip GetWaveSplash() {
@@ -314,28 +314,28 @@ public class OceanBoat : MonoBehaviour
         return waveSounds[index];
     }
 
-    void GetNextWaveSplash() {
+    void ScheduleNextWaveSplash() {
         if (fSpeed != 0) {
             // Example: a draw of 4 s at 1 m/s gives 4 / (1 + 1) = 2 s until the splash, so faster
             // boats splash more often.
             nextWaveSplash = Random.Range(WaveInterval.x, WaveInterval.y);
             // Scale with duration until next wave
             nextWaveSplash /= (1 + Mathf.Abs(fSpeed));
-            nextWaveSplashDuration = 1.0f / nextWaveSplash;
+            rcpWaveSplashInterval = 1.0f / nextWaveSplash;
         } else {
             nextWaveSplash = -1;
-            nextWaveSplashDuration = 0;
+            rcpWaveSplashInterval = 0;
         }
     }
 
     void UpdateBoatMovement() {
         // Modify boat model geometry based on turning and speed
         float pitch = 0;
-        if(nextWaveSplash >= 0 && nextWaveSplashDuration > 0) {
+        if(nextWaveSplash >= 0 && rcpWaveSplashInterval > 0) {
             // elapsedWave runs from 0 to 1 over the interval, so the sine arc pitches the model up
             // and back once per splash, scaled by squared relative speed; halfway through at full
             // speed gives the whole BoatWavePitch.
-            float elapsedWave = 1 - nextWaveSplash * nextWaveSplashDuration;
+            float elapsedWave = 1 - nextWaveSplash * rcpWaveSplashInterval;
             float scale = Mathf.Sin(Mathf.PI * elapsedWave) * fRelSpeed * fRelSpeed;
             pitch = scale * BoatWavePitch;
         }

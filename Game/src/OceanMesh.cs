@@ -96,8 +96,7 @@ public class OceanMesh : MonoBehaviour {
 		Vector2[] texcoord = new Vector2[vertexCount];
 		Color[] colors = new Color[vertexCount];
 
-		float z = ZStart;
-		float currZ = z;
+		float currZ = ZStart;
 		float zInc = ZInc;
 		Vector3 p = Vector3.zero;
 		float d = 0.85f;

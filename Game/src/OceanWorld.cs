@@ -418,8 +418,8 @@ public class OceanWorld : MonoBehaviour {
 			GUI.DrawTexture(mapRect, Map);
 			
 			if(scenery != null) {
-				float mapToWorldScale = zoom / MapToWorldScale;
-				scenery.DrawLocationMarker(mapRect, mapToWorldScale);
+				float worldToMapScale = zoom / MapToWorldScale;
+				scenery.DrawLocationMarker(mapRect, worldToMapScale);
 			}
 
 			if(BoatMarker != null) {
@@ -469,16 +469,16 @@ public class OceanWorld : MonoBehaviour {
 		if(msg != null) {
 			int oldDepth = GUI.depth;
 
-			Rect oldArea = new Rect(0f, 0f, Screen.width, 0.1f * Screen.height);
+			Rect messageRect = new Rect(0f, 0f, Screen.width, 0.1f * Screen.height);
 			
 			GUIContent c = new GUIContent(msg);
 			
 			Vector2 size = GUI.skin.label.CalcSize(c);
-			oldArea.x = 0.5f * (oldArea.width - size.x);
-			oldArea.y = 0.5f * (oldArea.height - size.y);
+			messageRect.x = 0.5f * (messageRect.width - size.x);
+			messageRect.y = 0.5f * (messageRect.height - size.y);
 			
 			GUI.depth = -2;
-			GUI.Label(oldArea, c);
+			GUI.Label(messageRect, c);
 			GUI.depth = oldDepth;
 		}
 	}

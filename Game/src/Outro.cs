@@ -196,9 +196,9 @@ public class Outro : MonoBehaviour
                 if (showCredits && (currentScreen == creditScreens.Length))
                 {
                     // init credits screen
-                    Vector2 rect = new Vector2(0.75f * Screen.width, 0.8f * Screen.height);
-                    Vector2 pos = new Vector2(0.5f * (Screen.width - rect.x), 0.5f * (Screen.height - rect.y));
-                    InitCredits(new Rect(pos.x, pos.y, rect.x, rect.y));
+                    Vector2 size = new Vector2(0.75f * Screen.width, 0.8f * Screen.height);
+                    Vector2 pos = new Vector2(0.5f * (Screen.width - size.x), 0.5f * (Screen.height - size.y));
+                    InitCredits(new Rect(pos.x, pos.y, size.x, size.y));
                 }
                 else
                 {
@@ -283,10 +283,10 @@ public class Outro : MonoBehaviour
         entryRect.width -= Border;
         entryRect.width *= 0.5f;
         entryRect.height = lineHeight;
-        Rect leftRect = entryRect;
-        leftRect.x += leftRect.width;
+        Rect rightRect = entryRect;
+        rightRect.x += rightRect.width;
         Rect wideRect = entryRect;
-        wideRect.width += leftRect.width;
+        wideRect.width += rightRect.width;
 
         // calculate fade parameters
         float topHeight = screenRect.yMin;
@@ -316,8 +316,8 @@ public class Outro : MonoBehaviour
 
             // update entry rect
             entryRect.y = entry.yposition;
-            leftRect.y = entryRect.y;
-            wideRect.y = leftRect.y;
+            rightRect.y = entryRect.y;
+            wideRect.y = rightRect.y;
 
             // draw entry
             GUI.color = fadeColor;
@@ -332,7 +332,7 @@ public class Outro : MonoBehaviour
             else
             {
                 GUI.Label(entryRect, credits[entry.leftIndex]);
-                GUI.Label(leftRect, credits[entry.rightIndex]);
+                GUI.Label(rightRect, credits[entry.rightIndex]);
             }
 
             hasValidEntries = true;

@@ -67,7 +67,7 @@ public class PuzzleGame : MiniGame
 			emptyTile = Random.Range(0, tileIndex.Length);
 		}
 		emptyTilePosition.x = emptyTile % columns;
-		emptyTilePosition.y = (int)(Mathf.FloorToInt(emptyTile / columns));
+		emptyTilePosition.y = Mathf.FloorToInt(emptyTile / columns);
 		
 		Shuffle();
 		isSolved = false;
