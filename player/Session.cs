@@ -141,8 +141,7 @@ public class Session
 					break;
 				case "key":
 					Arguments(words, 2);
-					float seconds = Number(words[2]);
-					Key(words[1], seconds);
+					Key(words[1], Number(words[2]));
 					break;
 				case "screen":
 					Arguments(words, 0);

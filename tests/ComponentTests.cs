@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 11: the small components of the scene, each where the demo level uses it.
+// The small components of the scene, each where the demo level uses it.
 public class ComponentTests : LevelTest
 {
 	Transform Cam
@@ -214,7 +214,7 @@ public class ComponentTests : LevelTest
 	}
 }
 
-// Job 12: the toolbox gestures tell their subscribers, then send their message (to the target, or their own object).
+// The toolbox gestures tell their subscribers, then send their message (to the target, or their own object).
 public class GestureMessageTests : UnityTest
 {
 	class Receiver : MonoBehaviour

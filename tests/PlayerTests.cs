@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the typed command language on the demo level.
+// The typed command language on the demo level.
 public class SessionTests : LevelTest
 {
 	// Each command runs its frames (30 per second) with its input; comments and blank lines run
@@ -38,7 +38,7 @@ public class SessionTests : LevelTest
 	}
 }
 
-// Issue 4: the player program (Program.Main) with its options and a session typed on standard input.
+// The player program (Program.Main) with its options and a session typed on standard input.
 public class PlayerTests : UnityTest
 {
 	[Fact]
